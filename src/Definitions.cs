@@ -13,6 +13,7 @@ public static class Definitions
 	public static Dictionary<ThemesType,string> themesProtIds = new Dictionary<ThemesType, string>();
 
 	public static int CHAINMINITEMS = 1;
+	public const string FNTNOTOSANSCJKSCREGULAR = "fntNotoSansCJKSCRegular";
 	public static Color COLORYELLOW = new Color(1.0f,220/255.0f,100/255.0f);
 	public static Color COLORBLUE = new Color(40/255.0f,110/255.0f,135/255.0f);
 	public static Color COLORTEXT = Color.black;

@@ -57,7 +57,10 @@ public class TSuperHit
 			ParseManager.LogEvent("superHits","SuperHit"+HitType.ToString(),"Game","playState");
 			// The game is saved before the effect runs.
 			GameManager.Instance.SaveGameData(false);
-			return onActivate(charged);
+			// a used hit spends one of its count
+			if( !onActivate(charged) ) return false;
+			count--;
+			return true;
 		}
 		ParseManager.LogEvent("superHits","SuperHitUncharged"+HitType.ToString(),"Game","playState");
 		AdManager.Instance.logFlurry("SuperHitUncharged" + HitType.ToString());

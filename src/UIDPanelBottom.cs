@@ -181,6 +181,7 @@ public class UIDPanelBottom : UIDialog
 						parentDialog.addChild(superButton);
 						
                         superHitCountText.parentUIObject = superButton;
+                        superHitCountText.hidden = false;
                         superHitCountText.pixelsFromBottomRight(
                             (int)((float)superButton.height*0.15f), 
                             (int)((float)superButton.width*0.15f)

@@ -80,7 +80,7 @@ public class UIDPanelTop : UIDialog
 
 		//mini score time
 		timeMini = UIButton.create(manager, "scoreBkg.png", "scoreBkg.png", 0, 0, (int)zIndex - 1);
-		Definitions.resizeButton(timeMini, Definitions.ButtonBkgType.scoreBkg);
+		Definitions.resizeButton(timeMini, ButtonBkgType.scoreBkg);
 		timeMini.parentUIObject = this;
 		timeMini.pixelsFromTopLeft((int)(timeMini.height * 0.2f), (int)(timeMini.width * 0.04f));
 		timeMini.onTouchUp += onPauseButton;
@@ -104,7 +104,7 @@ public class UIDPanelTop : UIDialog
 
 		//mini score
 		scoreMini = UIButton.create(manager, "scoreBkg.png", "scoreBkg.png", 0, 0, (int)zIndex - 1);
-		Definitions.resizeButton(scoreMini, Definitions.ButtonBkgType.scoreBkg);
+		Definitions.resizeButton(scoreMini, ButtonBkgType.scoreBkg);
 		scoreMini.parentUIObject = this;
 		scoreMini.pixelsFromTop((int)(timeMini.height * 0.2f));
 		scoreMini.onTouchUp += onPauseButton;
@@ -129,7 +129,7 @@ public class UIDPanelTop : UIDialog
 
 		//moon
 		moonSprite = UIButton.create(manager, "scoreBkg.png", "scoreBkg.png", 0, 0, (int)zIndex - 2);
-		Definitions.resizeButton(moonSprite, Definitions.ButtonBkgType.scoreBkg);
+		Definitions.resizeButton(moonSprite, ButtonBkgType.scoreBkg);
 		moonSprite.parentUIObject = this;
 		moonSprite.pixelsFromTopRight((int)(moonSprite.height * 0.2f), (int)(moonSprite.width * 0.04f));
 		moonSprite.onTouchUp += onPauseButton;

@@ -56,7 +56,7 @@ public class UIDPauseMenu : UIDialog
 		
 		//continue
 		continueButton = UIButton.create(manager, "mainBtn.png", "mainBtn.png", 0, 0, (int)zIndex - 1);
-		Definitions.resizeButton(continueButton, Definitions.ButtonBkgType.mainBtn);
+		Definitions.resizeButton(continueButton, ButtonBkgType.mainBtn);
 		continueButton.onTouchUp += onContinueButton;
 		continueButton.parentUIObject = this;
 		continueButton.pixelsFromCenter( (int)(-continueButton.height * 1.0f), 0);
@@ -72,7 +72,7 @@ public class UIDPauseMenu : UIDialog
 		
 		//level end
 		levelEndButton = UIButton.create(manager, "mainBtn.png", "mainBtn.png", 0, 0, (int)zIndex - 1);
-		Definitions.resizeButton(levelEndButton, Definitions.ButtonBkgType.mainBtn);
+		Definitions.resizeButton(levelEndButton, ButtonBkgType.mainBtn);
 		levelEndButton.onTouchUp += onLevelEndButton;
 		levelEndButton.parentUIObject = this;
 		levelEndButton.pixelsFromCenter( (int)(levelEndButton.height * 0.4f), 0);
@@ -86,7 +86,7 @@ public class UIDPauseMenu : UIDialog
 		
 		//restart
 		restartButton = UIButton.create(manager, "mainBtn.png", "mainBtn.png", 0, 0, (int)zIndex - 1);
-		Definitions.resizeButton(restartButton, Definitions.ButtonBkgType.mainBtn);
+		Definitions.resizeButton(restartButton, ButtonBkgType.mainBtn);
 		restartButton.onTouchUp += onRestartButton;
 		restartButton.parentUIObject = this;
 		restartButton.pixelsFromCenter( (int)(restartButton.height * 1.8f), 0);
@@ -101,7 +101,7 @@ public class UIDPauseMenu : UIDialog
 		
 		//map
 		mapButton = UIButton.create(manager, "mainBtn.png", "mainBtn.png", 0, 0, (int)zIndex - 1);
-		Definitions.resizeButton(mapButton, Definitions.ButtonBkgType.mainBtn);
+		Definitions.resizeButton(mapButton, ButtonBkgType.mainBtn);
 		mapButton.onTouchUp += onMapButton;
 		mapButton.parentUIObject = this;
 		mapButton.pixelsFromCenter( (int)(mapButton.height * 3.0f), 0);

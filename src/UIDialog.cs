@@ -159,7 +159,7 @@ public class UIDialog : UIAbstractTouchableContainer
 		onShow( instant );
 	}
 
-	public void hide( bool instant )
+	public void hide( bool instant = false )
 	{
 		// An instant hide always runs onHideAction now; otherwise it runs now only when onHide
 		// returns true.
