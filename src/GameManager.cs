@@ -37,7 +37,9 @@ public class GameManager : MonoBehaviour
 
 	void Start()
 	{
-		Definitions.Initialize();
+		// the tables are static: a second start (a test) keeps them
+		if (Definitions.itemsType.Count == 0)
+			Definitions.Initialize();
 		ScriptableObject.CreateInstance<SuperHitManager>();
 		SuperHitManager.Instance.loadItemsData(MiniJsonExtensions.hashtableFromJson(Definitions.loadTextFile("superHits", "levels/superHits")));
 		UIManager.Instance.InitializeUI();
@@ -113,11 +115,14 @@ public class GameManager : MonoBehaviour
 		SuperHitManager.Instance.restartLevel();
 		GameBoardManager.Instance.newBoard();
 		UIManager.Instance.panelTop.TimeRound = (int)timeLeft;
+		// Zen has no clock
+		UIManager.Instance.panelTop.timeMini.HiddenClipped = ZenMode;
+		UIManager.Instance.panelTop.timeText.HiddenClipped = ZenMode;
 		UIManager.Instance.panelTop.LevelProgress = LevelProgress;
 		UIManager.Instance.onGameMode(instant);
 		UIManager.Instance.panelBottom.LoadRoundData(SaveManager.User.RoundData);
 		stopRoundSounds();
-		(ZenMode ? zenMelody : mainMelody).Play(false);
+		(ZenMode ? zenMelody : mainMelody).Play(true);
 		if (TutorialActive)
 			tutorialStepStart();
 	}

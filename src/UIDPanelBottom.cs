@@ -380,6 +380,9 @@ public class UIDPanelBottom : UIDialog
 
         private void buttonChargedEndEffect()
         {
+            // a slot emptied for a new hit has no images left to reset
+            if (superHitImg == null)
+                return;
             stopChargedAni();
 
             superHitImg.scale = new Vector3(1, 1, 1);

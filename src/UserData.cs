@@ -15,7 +15,7 @@ public class UserData
 	// charges of the running round's super hits, by type
 	public class TRoundData
 	{
-		private int[] percents = new int[(int)SuperHitType.MaxSuperHitType];
+		private int[] percents = new int[(int)SuperHitType.MaxSuperHitType + 1];
 
 		public TRoundData() { }
 		public TRoundData(string text) { percents = parseInts(text, percents.Length); }
@@ -90,13 +90,15 @@ public class UserData
 			string text = File.ReadAllText(FileName);
 			if (SaveManager.CryptoOn) text = decrypt(text.Trim());
 			read(text.Replace("\r", "").Split('\n'));
-			if (apply && SuperHitManager.Instance != null) SuperHitManager.Instance.load(superHitsBlock, Converted);
-			return true;
 		} catch (Exception e) {
-			Debug.LogWarning("UserData: damaged save " + FileName + " (" + e + "), new player");
+			Debug.LogWarning("UserData: damaged save " + FileName + " (" + e.Message + "), new player");
 			Clear(true);
 			return false;
 		}
+		if (apply && SuperHitManager.Instance != null) {
+			SuperHitManager.Instance.load(superHitsBlock, Converted);
+		}
+		return true;
 	}
 
 	private void read(string[] lines)

@@ -91,8 +91,12 @@ public class UI : MonoBehaviour
 
 	void OnDestroy()
 	{
-		if (instance == this)
-			instance = null;
+		if (instance != this)
+			return;
+		instance = null;
+		objects.Clear();
+		toolkits.Clear();
+		animations.Clear();
 	}
 
 	void Update()

@@ -295,7 +295,6 @@ public class UIButton : UISprite, IUITouchable
 	public string TouchSoundID;
 	public bool touchPositionAnimate = true;
 	public bool MirrorH;
-	internal bool highlighted;
 
 	protected UIButton(UISpriteManager manager, string normal, float xPos, float yPos, float depth) : base(manager, normal, xPos, yPos, depth)
 	{
@@ -309,14 +308,13 @@ public class UIButton : UISprite, IUITouchable
 
 	public bool hitTest(Vector2 touchPos) { return contains(touchPos); }
 
-	public virtual void onTouchBegan(UITouchWrapper touch, Vector2 touchPos) { highlighted = true; }
+	public virtual void onTouchBegan(UITouchWrapper touch, Vector2 touchPos) { }
 
-	public virtual void onTouchMoved(UITouchWrapper touch, Vector2 touchPos) { highlighted = contains(touchPos); }
+	public virtual void onTouchMoved(UITouchWrapper touch, Vector2 touchPos) { }
 
 	// A touch that ends inside the button, not cancelled, fires it.
 	public virtual void onTouchEnded(UITouchWrapper touch, Vector2 touchPos, bool cancel)
 	{
-		highlighted = false;
 		if (!cancel && visible && contains(touchPos))
 			onTap();
 	}
