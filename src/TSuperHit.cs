@@ -84,6 +84,8 @@ public class TSuperHit
 		SuperHitManager.Instance.onBuyButtonPress = null;
 		// Replaces any earlier handler so one buy press buys only the last hit asked for.
 		SuperHitManager.Instance.onBuyButtonPress = buyCurrentItem;
+		UIDialogsManager.Instance.showMsgDlg(Description + "\n+" + BuyCount, LanguageManager.getText("BUY") + " " + Cost, true, false,
+			() => { SuperHitManager.Instance.onBuyButtonPress(); return true; });
 	}
 
 	public void buyCurrentItem()

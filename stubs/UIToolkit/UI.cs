@@ -189,9 +189,10 @@ public class UI : MonoBehaviour
 				if (c is UITextInstance && shown((UITextInstance)c) && b.contains(c.center)) {
 					label += quote(((UITextInstance)c).text) + " ";
 					onButtons.Add(c);
-				}
-			if (label == "")
-				label = "(" + b.imageName + ") ";
+				} else if (c is UISprite && !(c is UIButton) && c.visible)
+					label += "[" + ((UISprite)c).imageName + "] ";
+			if (!label.Contains("\""))
+				label = "(" + b.imageName + ") " + label;
 			items.Add(new KeyValuePair<Vector2, string>(b.center, "button " + label));
 		}
 		foreach (UIObject o in objects) {

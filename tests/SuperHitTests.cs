@@ -1,0 +1,99 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class SuperHitTests
+{
+	static int Clock(Play play)
+	{
+		return int.Parse(Regex.Match(play.Screen, "TIME\\\\n (\\d+)").Groups[1].Value);
+	}
+
+	static int Count(Play play, SuperHitType type)
+	{
+		return SuperHitManager.Instance.getSuperHitCount(type);
+	}
+
+	[Fact]
+	public void TimePlusAddsFiveSecondsAtOnce()
+	{
+		Play play = new Play();
+		play.StartRound();
+		play.Run("wait 13");
+		int before = Clock(play);
+		play.Tap("super01ready.png", 0.05f);
+		Assert.Equal(before + 5, Clock(play));
+		Assert.Equal(0, Count(play, SuperHitType.TimePlus));
+		Assert.Contains("[super01.png]", play.Screen);
+	}
+
+	[Fact]
+	public void SlotHitsClearTheirShapeAroundTheTappedPiece()
+	{
+		Play play = new Play();
+		play.StartRound();
+		play.Run("wait 16");
+		play.Tap("super06ready.png", 0.2f);
+		play.TapItem(play.Board[3, 3]);
+		Assert.Equal(90, play.Score);
+		Assert.Equal(0, Count(play, SuperHitType.ClearSquare));
+		play.Tap("super04ready.png", 0.2f);
+		play.TapItem(play.Board[3, 3]);
+		Assert.Equal(90 + 130, play.Score);
+		foreach (Item it in play.Board)
+			Assert.NotNull(it);
+	}
+
+	// the hits no slot holds, activated through SuperHitManager as the panel does
+	static int Hit(Play play, SuperHitType type, int row, int column)
+	{
+		int before = play.Score;
+		Assert.True(SuperHitManager.Instance.getSuperHit(type).activate(true));
+		play.TapItem(play.Board[row, column]);
+		return (play.Score - before) / 10;
+	}
+
+	static int CountOf(Play play, ItemType type)
+	{
+		int n = 0;
+		foreach (Item it in play.Board)
+			if (it.type == type) n++;
+		return n;
+	}
+
+	[Fact]
+	public void OtherHitsClearColourAndCombination()
+	{
+		Play play = new Play();
+		play.StartRound();
+		ItemType t = play.Board[2, 2].type;
+		Assert.Equal(CountOf(play, t), Hit(play, SuperHitType.ClearColor, 2, 2));
+		Assert.Equal(17, Hit(play, SuperHitType.ClearCombo, 3, 3));
+		t = play.Board[3, 3].type;
+		int outside = CountOf(play, t);
+		for (int r = 2; r <= 4; r++)
+			for (int c = 2; c <= 4; c++)
+				if (play.Board[r, c].type == t) outside--;
+		Assert.Equal(outside + 9, Hit(play, SuperHitType.ClearColors, 3, 3));
+	}
+
+	[Fact]
+	public void ASpentHitOffersToBuyMoreForItsCost()
+	{
+		Play play = new Play();
+		play.StartRound();
+		play.Run("wait 16");
+		play.Tap("super04ready.png", 0.2f);
+		play.TapItem(play.Board[3, 3]);
+		play.Run("wait 16");
+		play.Tap("super04ready.png");
+		Assert.DoesNotContain("UIDMessage", play.Screen);
+
+		GameManager.Instance.IncCoins = 1000;
+		int coins = GameManager.Instance.coins;
+		play.Tap("super04ready.png");
+		Assert.Contains("BUY FOR 150", play.Screen);
+		play.Tap("OK");
+		Assert.Equal(3, Count(play, SuperHitType.ClearCross));
+		Assert.Equal(coins - 150, GameManager.Instance.coins);
+	}
+}
