@@ -86,7 +86,7 @@ public static class Program
 				sb.AppendLine(b != null ? "loader button " + b.gameObject.name + " " + Q(t.text) : "loader text " + Q(t.text));
 			}
 		foreach (string l in UI.describeScreen())
-			sb.AppendLine(l);
+			sb.AppendLine(l == "dialog UIDGameBoard" && UIManager.Instance.DarkTheme ? l + " (dark)" : l);
 		GameBoardManager board = GameBoardManager.Instance;
 		if (board != null && !GameManager.Instance.isGameOver && !UIDialogsManager.Instance.isModalDialogShown) {
 			sb.AppendLine("board (colour@x,y, top row first):");

@@ -165,6 +165,14 @@ public class UI : MonoBehaviour
 
 	static string quote(string s) { return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n") + "\""; }
 
+	// a text's colour when it is not the light theme's black
+	static string tint(UITextInstance t)
+	{
+		Color c = t.color;
+		if (c.r + c.g + c.b < 0.1f) return "";
+		return c.r + c.g + c.b > 2.9f ? "(white) " : c.r > 0.9f && c.g + c.b < 0.1f ? "(red) " : "(colour) ";
+	}
+
 	static bool shown(UITextInstance t)
 	{
 		return t.visible && t.color.a > 0.05f && t.text.Trim().Length > 0 && onScreen(t.center);
@@ -187,7 +195,7 @@ public class UI : MonoBehaviour
 			string label = "";
 			foreach (UIObject c in b.transformChildren)
 				if (c is UITextInstance && shown((UITextInstance)c) && b.contains(c.center)) {
-					label += quote(((UITextInstance)c).text) + " ";
+					label += quote(((UITextInstance)c).text) + " " + tint((UITextInstance)c);
 					onButtons.Add(c);
 				} else if (c is UISprite && !(c is UIButton) && c.visible)
 					label += "[" + ((UISprite)c).imageName + "] ";
@@ -199,7 +207,7 @@ public class UI : MonoBehaviour
 			if (!(o is UITextInstance) || onButtons.Contains(o) || !shown((UITextInstance)o))
 				continue;
 			Vector2 c = o.center;
-			string line = "text " + quote(((UITextInstance)o).text) + " ";
+			string line = "text " + quote(((UITextInstance)o).text) + " " + tint((UITextInstance)o);
 			// a shadow copy a few pixels off is not listed again
 			if (!items.Exists(i => i.Value == line && Mathf.Abs(i.Key.x - c.x) <= 4 && Mathf.Abs(i.Key.y - c.y) <= 4))
 				items.Add(new KeyValuePair<Vector2, string>(c, line));
