@@ -89,7 +89,8 @@ public static class Program
 			sb.AppendLine(l == "dialog UIDGameBoard" && UIManager.Instance.DarkTheme ? l + " (dark)" : l);
 		GameBoardManager board = GameBoardManager.Instance;
 		if (board != null && !GameManager.Instance.isGameOver && !UIDialogsManager.Instance.isModalDialogShown) {
-			sb.AppendLine("board (colour@x,y, top row first):");
+			Item first = board.Items[0, 0];
+			sb.AppendLine("board (colour@x,y, top row first), pieces like " + (first != null ? first.sprite.gameObject.name : "-") + ":");
 			for (int r = 0; r < board.rows; r++) {
 				var cells = new List<string>();
 				for (int c = 0; c < board.columns; c++) {

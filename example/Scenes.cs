@@ -16,6 +16,7 @@ public static class Scenes
 		Host.RegisterScene(0, BuildLoader);
 		Host.RegisterScene(1, BuildGame);
 		Application.LoadLevel(0);
+		Host.Step();
 	}
 
 	static GameObject Obj(string name, GameObject parent = null)
