@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,8 +6,8 @@ using System.Threading.Tasks;
 using Parse;
 
 /// <summary>
-/// Sign-in through Facebook, the user's cloud save, the leaderboards and the analytics events, all
-/// on the Parse server. Rows: "Player" (fbId, name, data) and "Score" (fbId, name, lb, value, date).
+/// Sign-in through Facebook, the leaderboards and the analytics events on the Parse server. A
+/// "Score" row holds a user's best on one board: fbId, name, lb, value, date.
 /// </summary>
 public class ParseManager : MonoBehaviour
 {
@@ -31,8 +30,8 @@ public class ParseManager : MonoBehaviour
 
 	private string userName = string.Empty;
 	private List<string> friends = new List<string>();
-	// the signed-in user's row, fetched at sign-in: name and cloud save
-	private ParseObject player;
+	// the signed-in user's score rows by board, fetched at sign-in
+	private Dictionary<string, ParseObject> myScores = new Dictionary<string, ParseObject>();
 
 	public static ParseManager Instance {
 		get { return instance; }
@@ -45,11 +44,6 @@ public class ParseManager : MonoBehaviour
 	// the Facebook id of the signed-in user, empty when signed out
 	public static string UserId {
 		get { return userId; }
-	}
-
-	// the server's clock: a best is stamped with it for the weekly boards
-	public static DateTime ServerTime {
-		get { return ParseClient.Now; }
 	}
 
 	void Awake() {
@@ -103,8 +97,8 @@ public class ParseManager : MonoBehaviour
 	}
 
 	private void onFBLogin(FBResult result) {
-		if (!string.IsNullOrEmpty(result.Error) || !FB.IsLoggedIn) {
-			loginNotify(false, string.IsNullOrEmpty(result.Error) ? "Login cancelled" : result.Error);
+		if (!string.IsNullOrEmpty(result.Error)) {
+			loginNotify(false, result.Error);
 			return;
 		}
 		FB.API("/me?fields=id,name,friends", HttpMethod.GET, onFBMe);
@@ -127,14 +121,11 @@ public class ParseManager : MonoBehaviour
 		StartCoroutine(signIn(FB.UserId));
 	}
 
-	// finds or makes the user's row, then syncs the user data with it
+	// fetches the user's scores, then syncs the user data with the server
 	private IEnumerator signIn(string fbId) {
-		Task<IEnumerable<ParseObject>> find = ParseObject.GetQuery("Player").WhereEqualTo("fbId", fbId).FindAsync();
-		yield return wait(find);
-		player = find.Result.FirstOrDefault() ?? new ParseObject("Player");
-		player["fbId"] = fbId;
-		player["name"] = userName;
-		yield return wait(player.SaveAsync());
+		Task<IEnumerable<ParseObject>> scores = ParseObject.GetQuery("Score").WhereEqualTo("fbId", fbId).FindAsync();
+		yield return wait(scores);
+		myScores = scores.Result.ToDictionary(s => s.Get<string>("lb"));
 
 		userId = fbId;
 		userLogged = true;
@@ -146,11 +137,11 @@ public class ParseManager : MonoBehaviour
 		FB.Logout();
 		userLogged = false;
 		userId = string.Empty;
-		player = null;
+		myScores.Clear();
 		friends.Clear();
 	}
 
-	// OK of the settings' reset prompt: clears the progress here and in the cloud save
+	// OK of the settings' reset prompt: clears the progress and saves it
 	public bool ResetProgress() {
 		SaveManager.Instance.ClearUserData();
 		SaveManager.SaveData(true);
@@ -158,43 +149,24 @@ public class ParseManager : MonoBehaviour
 	}
 
 	//-----------------------------------------------
-	// cloud save
-	//-----------------------------------------------
-
-	// the user's cloud save as fetched at sign-in; null when there is none or nobody is signed in
-	public string loadUserData() {
-		return (player != null && player.ContainsKey("data")) ? player.Get<string>("data") : null;
-	}
-
-	public void saveUserData(string data) {
-		if (player == null)
-			return;
-		player["data"] = data;
-		player.SaveAsync();
-	}
-
-	//-----------------------------------------------
 	// leaderboards
 	//-----------------------------------------------
 
-	// the user's best on board lbId (UserData.getLbId), made at madeAt (default: now); the server
-	// keeps the higher one
-	public void submitScore(string lbId, int value, DateTime? madeAt = null) {
-		if (userLogged && value > 0)
-			StartCoroutine(sendScore(userId, userName, lbId, value, madeAt ?? ServerTime));
-	}
-
-	private IEnumerator sendScore(string fbId, string name, string lbId, int value, DateTime date) {
-		Task<IEnumerable<ParseObject>> find = ParseObject.GetQuery("Score").WhereEqualTo("lb", lbId).WhereEqualTo("fbId", fbId).FindAsync();
-		yield return wait(find);
-		ParseObject score = find.Result.FirstOrDefault() ?? new ParseObject("Score");
-		if (score.ContainsKey("value") && score.Get<int>("value") >= value)
-			yield break;
-		score["fbId"] = fbId;
-		score["name"] = name;
+	// the user's best on board lbId (UserData.getLbId), stamped with the server's time for the weekly
+	// boards; the server keeps the higher one
+	public void submitScore(string lbId, int value) {
+		if (!userLogged || value <= 0)
+			return;
+		ParseObject score;
+		if (!myScores.TryGetValue(lbId, out score))
+			myScores[lbId] = score = new ParseObject("Score");
+		else if (score.Get<int>("value") >= value)
+			return;
+		score["fbId"] = userId;
+		score["name"] = userName;
 		score["lb"] = lbId;
 		score["value"] = value;
-		score["date"] = date;
+		score["date"] = ParseClient.Now;
 		score.SaveAsync();
 	}
 
@@ -207,7 +179,7 @@ public class ParseManager : MonoBehaviour
 	private IEnumerator loadScores(string lbId, string fbId, bool social, int from, int count, bool weekly) {
 		ParseQuery<ParseObject> board = ParseObject.GetQuery("Score").WhereEqualTo("lb", lbId);
 		if (weekly)
-			board = board.WhereGreaterThanOrEqualTo("date", ServerTime.AddDays(-7));
+			board = board.WhereGreaterThanOrEqualTo("date", ParseClient.Now.AddDays(-7));
 		if (social)
 			board = board.WhereContainedIn("fbId", friends.Concat(new string[] { fbId }));
 

@@ -6,6 +6,7 @@ using UnityEngine;
 public static class AdBuddizBinding {
 	public enum ABLogLevel { Info, Error, Silent }
 	static bool ready;
+	static AdBuddizBinding() { Host.Resetting += () => ready = false; }
 
 	public static void SetLogLevel(ABLogLevel level) {}
 	public static void SetAndroidPublisherKey(string key) {}

@@ -6,6 +6,7 @@ using UnityEngine;
 public static class AppLovin {
 	static string listener;
 	static bool loaded;
+	static AppLovin() { Host.Resetting += () => { listener = null; loaded = false; }; }
 
 	public static void SetSdkKey(string key) {}
 	public static void InitializeSdk() {}

@@ -10,6 +10,7 @@ namespace ChartboostSDK {
 
 	public static class Chartboost {
 		static readonly HashSet<CBLocation> cached = new HashSet<CBLocation>();
+		static Chartboost() { Host.Resetting += () => cached.Clear(); }
 
 		public static void cacheInterstitial(CBLocation location) { cached.Add(location); }
 		public static bool hasInterstitial(CBLocation location) { return cached.Contains(location); }

@@ -27,6 +27,7 @@ public static class FB {
 	public static bool IsLoggedIn { get; private set; }
 	public static string UserId { get; private set; } = "";
 	static int posts;
+	static FB() { Host.Resetting += () => { IsLoggedIn = false; UserId = ""; }; }
 
 	public static void Init(InitDelegate onInitComplete) {
 		IsInitialized = true;

@@ -11,6 +11,7 @@ public static class HZInterstitialAd {
 	public delegate void AdDisplayListener(string adState, string adTag);
 	static AdDisplayListener listener;
 	static bool available;
+	static HZInterstitialAd() { Host.Resetting += () => { listener = null; available = false; }; }
 
 	public static void SetDisplayListener(AdDisplayListener displayListener) { listener = displayListener; }
 
