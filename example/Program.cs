@@ -23,6 +23,7 @@ public static class Program
 			case "--height": height = int.Parse(args[i + 1]); break;
 			case "--seed": seed = int.Parse(args[i + 1]); break;
 			case "--fb-user": FB.TestUserId = args[i + 1]; break;
+			case "--fb-name": FB.TestUserName = args[i + 1]; break;
 			case "--fb-friends": FB.TestFriends = args[i + 1].Split(','); break;
 			default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
 			}

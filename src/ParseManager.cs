@@ -139,12 +139,13 @@ public class ParseManager : MonoBehaviour
 		userId = string.Empty;
 		myScores.Clear();
 		friends.Clear();
+		// the CONNECT buttons come back
+		loginNotify(false, string.Empty);
 	}
 
-	// OK of the settings' reset prompt: clears the progress and saves it
+	// OK of the settings' reset prompt: the progress starts again
 	public bool ResetProgress() {
-		SaveManager.Instance.ClearUserData();
-		SaveManager.SaveData(true);
+		GameManager.Instance.restartGame();
 		return true;
 	}
 
