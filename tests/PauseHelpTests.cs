@@ -1,0 +1,104 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class PauseHelpTests
+{
+	static int Clock(Play play)
+	{
+		return int.Parse(Regex.Match(play.Screen, "TIME\\\\n (\\d+)").Groups[1].Value);
+	}
+
+	[Fact]
+	public void PauseStopsTheClockAndExitEndsTheRound()
+	{
+		Play play = new Play();
+		play.StartRound();
+		play.Run("back", "wait 1");
+		Assert.Contains("dialog UIDPauseMenu", play.Screen);
+		play.Run("wait 10");
+		play.Tap("CONTINUE");
+		int clock = Clock(play);
+		Assert.InRange(clock, 56, 59);
+		play.Run("wait 3");
+		Assert.Equal(clock - 3, Clock(play));
+		play.Tap("LEVEL\\n 1");
+		play.Tap("EXIT", 2);
+		Assert.Contains("dialog UIDLevelComplete", play.Screen);
+	}
+
+	[Fact]
+	public void HelpPagesTurnByArrowAndBySwipe()
+	{
+		Play play = new Play();
+		play.Tap("HELP");
+		Assert.Contains("(1 of 11)", play.Screen);
+		play.Tap("help_arrow.png");
+		Assert.Contains("(2 of 11)", play.Screen);
+		play.Run("drag 500 500 400 500 300 500 200 500", "wait 1");
+		Assert.Contains("(3 of 11)", play.Screen);
+		play.Tap("MENU");
+		Assert.Contains("dialog UIDMainMenu", play.Screen);
+	}
+
+	[Fact]
+	public void TutorialStepAcceptsOnlyItsOwnChain()
+	{
+		Play play = new Play();
+		play.Tap("HELP");
+		play.Tap("TUTORIAL", 2);
+		Assert.Contains(LanguageManager.getText("TUT_STEP1").Replace("\n", "\\n"), play.Screen);
+		play.Run("tap 320 900", "wait 1");
+		play.Drag(play.Board[3, 2], play.Board[3, 3]);
+		Assert.Equal(0, play.Score);
+		play.Drag(play.Board[3, 2], play.Board[3, 3], play.Board[3, 4]);
+		Assert.Equal(30, play.Score);
+		Assert.Contains(LanguageManager.getText("TUT_STEP2").Replace("\n", "\\n"), play.Screen);
+		play.Run("back", "wait 1");
+		play.Tap("EXIT", 2);
+		Assert.False(GameManager.Instance.TutorialActive);
+		Assert.True(SaveManager.User.TutorialDone);
+	}
+
+	static void Round(Play play)
+	{
+		play.Run("wait 65");
+		play.Tap("PLAY", 3);
+	}
+
+	[Fact]
+	public void RatePromptComesAfterRateAfterRoundsUntilRefused()
+	{
+		Play play = new Play();
+		play.StartRound();
+		for (int i = 1; i < GameManager.Instance.RateAfter; i++) {
+			Round(play);
+			Assert.Contains("dialog UIDPlayStart", play.Screen);
+			play.Tap("PLAY");
+		}
+		Round(play);
+		Assert.Contains("dialog UIDRate", play.Screen);
+		play.Tap("LATER", 3);
+		play.Tap("PLAY");
+		Round(play);
+		Assert.Contains("dialog UIDRate", play.Screen);
+		play.Tap("NO, THANKS", 3);
+		Assert.Contains("dialog UIDPlayStart", play.Screen);
+		play.Tap("PLAY");
+		Round(play);
+		Assert.Contains("dialog UIDPlayStart", play.Screen);
+	}
+
+	[Fact]
+	public void QuitAsksAndYesStopsTheProgram()
+	{
+		Play play = new Play();
+		play.Run("back", "wait 1");
+		play.Tap("NO");
+		Assert.Contains("dialog UIDMainMenu", play.Screen);
+		play.Run("back", "wait 1");
+		Assert.Contains("dialog UIDQuit", play.Screen);
+		play.Tap("YES");
+		Assert.True(Host.QuitRequested);
+	}
+}
