@@ -35,7 +35,7 @@ public class Play
 	public void Tap(string text, float wait = 1.5f)
 	{
 		foreach (string line in Screen.Split('\n'))
-			if ((line.StartsWith("button") || line.StartsWith("leaderboard Button")) && (line.Contains("\"" + text + "\"") || line.Contains("(" + text + ")") || line.Contains("[" + text + "]"))) {
+			if ((line.StartsWith("button") || line.StartsWith("leaderboard Button")) && !line.Contains("(blocked)") && (line.Contains("\"" + text + "\"") || line.Contains("(" + text + ")") || line.Contains("[" + text + "]"))) {
 				string[] w = line.Trim().Split(' ');
 				Run("tap " + w[w.Length - 2] + " " + w[w.Length - 1], "wait " + wait);
 				return;

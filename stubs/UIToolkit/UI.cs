@@ -190,7 +190,9 @@ public class UI : MonoBehaviour
 			if (o is UIAbstractTouchableContainer && o.visible && o.left <= width && o.left + o.width >= 0 && o.top <= height && o.top + o.height >= 0)
 				dialogs.Add(o);
 			UIButton b = o as UIButton;
-			if (b == null || !b.visible || !onScreen(b.center) || reached(b.center) != b)
+			// drawn, but a dialog outside the toolkit takes the touches
+			bool blocked = b != null && b.manager.useOutsideTouchControl;
+			if (b == null || !b.visible || !onScreen(b.center) || (reached(b.center) != b && !blocked))
 				continue;
 			string label = "";
 			foreach (UIObject c in b.transformChildren)
@@ -201,7 +203,7 @@ public class UI : MonoBehaviour
 					label += "[" + ((UISprite)c).imageName + "] ";
 			if (!label.Contains("\""))
 				label = "(" + b.imageName + ") " + label;
-			items.Add(new KeyValuePair<Vector2, string>(b.center, "button " + label));
+			items.Add(new KeyValuePair<Vector2, string>(b.center, "button " + label + (blocked ? "(blocked) " : "")));
 		}
 		foreach (UIObject o in objects) {
 			if (!(o is UITextInstance) || onButtons.Contains(o) || !shown((UITextInstance)o))
