@@ -83,58 +83,6 @@ namespace UnityEngine
 			r.AddRange(Host.others.Where(type.IsInstanceOfType));
 			return r.ToArray();
 		}
-
-		// Copies a game object (or a component's game object) with its children; fields are copied
-		// shallowly, references into the copied hierarchy point at the copies. Awake runs after the copy.
-		public static Object Instantiate(Object original) => Clone(original, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation);
-		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation);
-		static Object Clone(Object original, Vector3? position, Quaternion? rotation)
-		{
-			var src = original as GameObject ?? (original as Component)?.gameObject;
-			if (src is null) return (Object)original.MemberwiseClone();
-			var map = new Dictionary<Object, Object>();
-			Host.deferDepth++;
-			try
-			{
-				var go = CloneTree(src, null, map);
-				go.name = src.name + "(Clone)";
-				if (position.HasValue) go.transform.position = position.Value;
-				if (rotation.HasValue) go.transform.rotation = rotation.Value;
-				foreach (var kv in map.ToArray())
-					if (kv.Key is Component c && !(c is Transform))
-						for (var t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
-							foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-							{
-								var v = f.GetValue(c);
-								if (v is Object o && map.TryGetValue(o, out var copy)) v = copy;
-								f.SetValue(kv.Value, v);
-							}
-			}
-			finally { Host.EndDefer(); }
-			return map[original];
-		}
-		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
-		{
-			var go = new GameObject(src.name, src.transform.GetType()) { tag = src.tag, layer = src.layer };
-			map[src] = go;
-			map[src.transform] = go.transform;
-			go.transform.SetParent(parent, false);
-			go.transform.localPosition = src.transform.localPosition;
-			go.transform.localRotation = src.transform.localRotation;
-			go.transform.localScale = src.transform.localScale;
-			if (src.transform is RectTransform rs) ((RectTransform)go.transform).sizeDelta = rs.sizeDelta;
-			foreach (var c in src.components.Where(c => !(c is Transform)))
-			{
-				var n = go.AddComponent(c.GetType());
-				if (c is Behaviour b) ((Behaviour)n).enabled = b.enabled;
-				map[c] = n;
-			}
-			foreach (Transform ch in src.transform) CloneTree(ch.gameObject, go.transform, map);
-			go.SetActive(src.activeSelf);
-			return go;
-		}
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
