@@ -36,6 +36,27 @@ public class SaveTests
 	}
 
 	[Fact]
+	public void SaveThenLoadRestoresEveryField()
+	{
+		new Play();
+		SuperHitManager.Instance.buySuperHit(SuperHitType.ClearColor, 4);
+		UserData u = SaveManager.User;
+		u.UserId = "42"; u.BestScores = new[] { 1, 2, 3 }; u.TotalScore = 4; u.Level = 5; u.LevelScore = 6;
+		u.Coins = 7; u.RoundsPlayed = 8; u.RateOff = true; u.TutorialDone = true; u.ThemeId = ThemesType.Icons;
+		u.DarkOn = true; u.MusicMute = true; u.EffectsMute = true;
+		u.RoundData.setSuperHitPercent(SuperHitType.ClearCross, 9);
+		u.Save(false, null);
+
+		UserData l = new UserData();
+		Assert.True(l.LoadLocal(true));
+		Assert.Equal(new object[] { "42", 1, 2, 3, 4, 5, 6, 7, 8, true, true, ThemesType.Icons, true, true, true, 9 },
+			new object[] { l.UserId, l.BestScores[0], l.BestScores[1], l.BestScores[2], l.TotalScore, l.Level, l.LevelScore, l.Coins,
+				l.RoundsPlayed, l.RateOff, l.TutorialDone, l.ThemeId, l.DarkOn, l.MusicMute, l.EffectsMute,
+				l.RoundData.getSuperHitPercent(SuperHitType.ClearCross) });
+		Assert.Equal(5, SuperHitManager.Instance.getSuperHitCount(SuperHitType.ClearColor));
+	}
+
+	[Fact]
 	public void ADamagedFileStartsAFreshPlayer()
 	{
 		Play play = new Play();

@@ -13,6 +13,7 @@ public class StartTests
 		foreach (string b in new[] { "\"PLAY\"", "\"PLAY MOVES\"", "\"PLAY ZEN\"", "\"SCORES\"", "\"HELP\"", "\"CONNECT\"", "(settings.png)" })
 			Assert.Contains("button " + b, screen);
 		Assert.DoesNotContain("ThemesDlg", screen);
+		Assert.Contains("fps \"60.00 FPS\"", screen);
 		Assert.DoesNotContain("Exception", play.Log.ToString());
 		play.Tap("HELP");
 		Assert.Contains("dialog UIDHelp", play.Screen);
