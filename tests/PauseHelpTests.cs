@@ -4,11 +4,6 @@ using Xunit;
 
 public class PauseHelpTests
 {
-	static int Clock(Play play)
-	{
-		return int.Parse(Regex.Match(play.Screen, "TIME\\\\n (\\d+)").Groups[1].Value);
-	}
-
 	[Fact]
 	public void PauseStopsTheClockAndExitEndsTheRound()
 	{
@@ -18,10 +13,10 @@ public class PauseHelpTests
 		Assert.Contains("dialog UIDPauseMenu", play.Screen);
 		play.Run("wait 10");
 		play.Tap("CONTINUE");
-		int clock = Clock(play);
+		int clock = play.Clock;
 		Assert.InRange(clock, 56, 59);
 		play.Run("wait 3");
-		Assert.Equal(clock - 3, Clock(play));
+		Assert.Equal(clock - 3, play.Clock);
 		play.Tap("LEVEL\\n 1");
 		play.Tap("EXIT", 2);
 		Assert.Contains("dialog UIDLevelComplete", play.Screen);

@@ -56,6 +56,8 @@ public class Play
 		Run("tap " + (int)item.ScreenPosition.x + " " + (int)item.ScreenPosition.y, "wait " + wait);
 	}
 
+	public int Clock { get { return int.Parse(System.Text.RegularExpressions.Regex.Match(Screen, "TIME\\\\n (\\d+)").Groups[1].Value); } }
+
 	public Item[,] Board { get { return GameBoardManager.Instance.Items; } }
 	public int Score { get { return GameManager.Instance.ScoreRound; } }
 

@@ -3,11 +3,6 @@ using Xunit;
 
 public class SuperHitTests
 {
-	static int Clock(Play play)
-	{
-		return int.Parse(Regex.Match(play.Screen, "TIME\\\\n (\\d+)").Groups[1].Value);
-	}
-
 	static int Count(Play play, SuperHitType type)
 	{
 		return SuperHitManager.Instance.getSuperHitCount(type);
@@ -19,9 +14,9 @@ public class SuperHitTests
 		Play play = new Play();
 		play.StartRound();
 		play.Run("wait 13");
-		int before = Clock(play);
+		int before = play.Clock;
 		play.Tap("super01ready.png", 0.05f);
-		Assert.Equal(before + 5, Clock(play));
+		Assert.Equal(before + 5, play.Clock);
 		Assert.Equal(0, Count(play, SuperHitType.TimePlus));
 		Assert.Contains("[super01.png]", play.Screen);
 	}
