@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Named sounds in channels that mute together; created on first use of Instance. Nothing is
 /// audible here: a played sound counts as playing for TSound.LENGTH seconds of game time, or until
-/// stopped when looped; a muted channel plays nothing.
+/// stopped when looped; a muted channel is silent, and what plays in it sounds again when un-muted.
 /// </summary>
 public class SoundManager
 {
@@ -18,17 +18,9 @@ public class SoundManager
 
 	public class TChannel
 	{
-		private bool mute = false;
 		private List<TSound> sounds = new List<TSound>();
 
-		public bool Mute
-		{
-			get { return mute; }
-			set {
-				mute = value;
-				if (mute) foreach (TSound sound in sounds) sound.Stop();
-			}
-		}
+		public bool Mute { get; set; }
 
 		public TSound getSound(string name)
 		{
@@ -54,7 +46,6 @@ public class SoundManager
 	// every channel
 	public bool Mute
 	{
-		get { return System.Array.TrueForAll(channels, c => c.Mute); }
 		set { foreach (TChannel channel in channels) channel.Mute = value; }
 	}
 
@@ -89,11 +80,11 @@ public class TSound
 
 	public string Name { get; private set; }
 
-	public bool isPlaying { get { return playing && (loop || Time.time < endTime); } }
+	public bool isPlaying { get { return playing && !channel.Mute && (loop || Time.time < endTime); } }
 
 	public void Play(bool pLoop)
 	{
-		if (channel.Mute || volume <= 0f) return;
+		if (volume <= 0f) return;
 		loop = pLoop;
 		playing = true;
 		endTime = Time.time + LENGTH;

@@ -27,17 +27,26 @@ public class SettingsTests
 		Play play = new Play();
 		play.Tap("settings.png");
 		play.Tap("music_on.png", 0.2f);
-		Assert.True(SoundManager.Instance.getChannel(SoundManager.TChannelType.Music).Mute);
-		TSound melody = SoundManager.Instance.getChannel(SoundManager.TChannelType.Music).getSound("mainMelody");
-		melody.Play(true);
-		Assert.False(melody.isPlaying);
 		play.Tap("MENU");
 		play.Tap("settings.png");
 		Assert.Contains("(music_off.png)", play.Screen);
 		play.Tap("MENU");
 
-		// the pause menu's effects toggle is the settings' effects channel
+		// a muted channel is silent; the pause menu's toggle (shown on) turns it off, then on
 		play.StartRound();
+		TSound melody = SoundManager.Instance.getChannel(SoundManager.TChannelType.Music).getSound("mainMelody");
+		Assert.False(melody.isPlaying);
+		play.Run("back", "wait 1");
+		play.Tap("music_on.png", 0.2f);
+		play.Tap("music_off.png", 0.2f);
+		Assert.True(melody.isPlaying);
+		play.Tap("music_on.png", 0.2f);
+		Assert.False(melody.isPlaying);
+		play.Tap("music_off.png", 0.2f);
+		play.Tap("CONTINUE");
+		Assert.True(melody.isPlaying);
+
+		// the pause menu's effects toggle is the settings' effects channel
 		play.Run("back", "wait 1");
 		play.Tap("sound_on.png", 0.2f);
 		Assert.True(SoundManager.Instance.getChannel(SoundManager.TChannelType.Effect).Mute);
