@@ -55,11 +55,10 @@ public class TSuperHit
 			}
 			AdManager.Instance.logFlurry("SuperHit" + HitType.ToString());
 			ParseManager.LogEvent("superHits","SuperHit"+HitType.ToString(),"Game","playState");
-			// The game is saved before the effect runs.
-			GameManager.Instance.SaveGameData(false);
-			// a used hit spends one of its count
+			// a used hit spends one of its count; the game is saved with it spent
 			if( !onActivate(charged) ) return false;
 			count--;
+			GameManager.Instance.SaveGameData(false);
 			return true;
 		}
 		ParseManager.LogEvent("superHits","SuperHitUncharged"+HitType.ToString(),"Game","playState");

@@ -478,6 +478,7 @@ public class UIDPanelBottom : UIDialog
                         superHitImg.HiddenClipped = value;
                         superHitImgReady.HiddenClipped = value;
                         superButton.HiddenClipped = value;
+                        superHitCountText.HiddenClipped = value;
                     }
 
                 }

@@ -46,10 +46,17 @@ public class RoundTests
 		Play play = new Play();
 		play.StartRound("PLAY ZEN");
 		Assert.DoesNotContain("TIME", play.Screen);
+		Assert.DoesNotContain("\"1\" (white)", play.Screen);
 		play.Run("wait 90");
 		Assert.DoesNotContain("dialog UIDLevelComplete", play.Screen);
 		play.Drag(play.Set(3, 2, ItemType.Green), play.Set(3, 3, ItemType.Green));
 		Assert.Equal(20, play.Score);
+
+		// the hidden slots and their counts show again in a Time round
+		play.Run("back", "wait 1");
+		play.Tap("MENU");
+		play.StartRound("PLAY");
+		Assert.Contains("button \"1\" (white) [super04.png]", play.Screen);
 	}
 
 	[Fact]

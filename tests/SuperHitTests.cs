@@ -19,6 +19,11 @@ public class SuperHitTests
 		Assert.Equal(before + 5, play.Clock);
 		Assert.Equal(0, Count(play, SuperHitType.TimePlus));
 		Assert.Contains("[super01.png]", play.Screen);
+
+		// the spent count is saved: it comes back after a restart
+		play = new Play(play.Data);
+		play.StartRound();
+		Assert.Contains("button \"0\" (white) [super01.png]", play.Screen);
 	}
 
 	[Fact]
