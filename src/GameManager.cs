@@ -49,10 +49,7 @@ public class GameManager : MonoBehaviour
 		mainMelody = SoundManager.Instance.createSound("mainMelody", SoundManager.TChannelType.Music, true);
 		zenMelody = SoundManager.Instance.createSound("zenMelody", SoundManager.TChannelType.Music, true);
 
-		// defaults first: a saved player's super hits replace them
-		SuperHitManager.Instance.restartGame();
-		SaveManager.LoadInitData();
-		applyUserData();
+		loadUserData();
 
 		AdManager.Instance.startLoadSettings();
 		StartCoroutine(adsStart());
@@ -68,6 +65,15 @@ public class GameManager : MonoBehaviour
 		while (!AdManager.Instance.SettingsLoaded)
 			yield return null;
 		AdManager.Instance.gameStart(Level);
+	}
+
+	// the saved player of slot 0: super hits (defaults first, a saved player's replace them), then
+	// the settings
+	public void loadUserData()
+	{
+		SuperHitManager.Instance.restartGame();
+		SaveManager.LoadInitData();
+		applyUserData();
 	}
 
 	// theme, dark theme and mutes of the loaded player

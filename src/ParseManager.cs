@@ -129,7 +129,11 @@ public class ParseManager : MonoBehaviour
 
 		userId = fbId;
 		userLogged = true;
+		UserData player = SaveManager.User;
 		SaveManager.LoadCloudData();
+		// another player on this device: the game takes up their data as at its start
+		if (SaveManager.User != player)
+			GameManager.Instance.loadUserData();
 		loginNotify(false, string.Empty);
 	}
 

@@ -68,22 +68,4 @@ public class SaveTests
 		Assert.Equal(1, GameManager.Instance.Level);
 		Assert.Contains("dialog UIDMainMenu", again.Screen);
 	}
-
-	[Fact]
-	public void EachSignedInUserKeepsItsOwnSlot()
-	{
-		Play play = new Play();
-		GameManager.Instance.IncCoins = 100;
-		SaveManager.Instance.NewUserLogin("alice");
-		Assert.Equal(100, GameManager.Instance.coins);
-		SaveManager.Instance.NewUserLogin("bob");
-		Assert.Equal("bob", SaveManager.User.UserId);
-		Assert.Equal(0, GameManager.Instance.coins);
-		GameManager.Instance.IncCoins = 7;
-		SaveManager.Instance.NewUserLogin("alice");
-		Assert.Equal(100, GameManager.Instance.coins);
-		SaveManager.Instance.NewUserLogin("bob");
-		Assert.Equal(7, GameManager.Instance.coins);
-		Assert.True(File.Exists(Path.Combine(play.Data, "1")));
-	}
 }

@@ -41,11 +41,19 @@ public class SignInTests
 	{
 		Play play = SignedIn("1001");
 		GameManager.Instance.IncCoins = 100;
-		GameManager.Instance.SaveGameData(true);
+		play.Tap("settings.png");
+		play.Tap("off.png", 0.2f);
+		play.Tap("MENU");
+		play.StartRound();
+		play.Run("wait 16");
+		play.Tap("super01ready.png", 0.05f);
 
+		// the player who signs in plays with their own hits, theme and coins
 		Play other = SignedIn("1002", play.Data);
 		Assert.Equal("1002", SaveManager.User.UserId);
 		Assert.Equal(0, GameManager.Instance.coins);
+		Assert.Equal(1, SuperHitManager.Instance.getSuperHitCount(SuperHitType.TimePlus));
+		Assert.DoesNotContain("(dark)", other.Screen);
 		Assert.True(File.Exists(Path.Combine(play.Data, "1")));
 		GameManager.Instance.IncCoins = 30;
 		other.Tap("settings.png");
@@ -53,8 +61,10 @@ public class SignInTests
 		other.Tap("OK");
 		Assert.Equal(0, GameManager.Instance.coins);
 
-		SignedIn("1001", play.Data);
+		Play again = SignedIn("1001", play.Data);
 		Assert.Equal(100, GameManager.Instance.coins);
+		Assert.Equal(0, SuperHitManager.Instance.getSuperHitCount(SuperHitType.TimePlus));
+		Assert.Contains("(dark)", again.Screen);
 	}
 
 	[Fact]
