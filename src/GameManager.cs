@@ -113,6 +113,11 @@ public class GameManager : MonoBehaviour
 
 	public void restartLevel(bool instant)
 	{
+		// a player who has not done the tutorial starts it, as its forced start does
+		if (!TutorialActive && !SaveManager.User.TutorialDone) {
+			TutorialActivateForce();
+			return;
+		}
 		gameOver = false;
 		ScoreRound = 0;
 		scoreCounted = 0;
@@ -296,10 +301,11 @@ public class GameManager : MonoBehaviour
 		StartCoroutine(tutorialStepBoard());
 	}
 
-	// waits for the board to settle, then lays the step's pieces in one colour and draws its path
+	// waits for the board and the step's message box to settle, then lays the step's pieces in one
+	// colour and draws its path
 	private IEnumerator tutorialStepBoard()
 	{
-		while (GameBoardManager.Instance.IsMovingItems)
+		while (GameBoardManager.Instance.IsMovingItems || UIDialogsManager.Instance.getDialog(UIDialogsType.NEXTLEVEL).Moving)
 			yield return null;
 		int[] path = tutorialPaths[tutorialStep];
 		ItemType type = (ItemType)tutorialStep;

@@ -55,6 +55,29 @@ public class PauseHelpTests
 		Assert.True(SaveManager.User.TutorialDone);
 	}
 
+	[Fact]
+	public void ANewPlayersRoundIsTheTutorialUntilItIsDone()
+	{
+		Play play = new Play();
+		string step1 = LanguageManager.getText("TUT_STEP1").Replace("\n", "\\n");
+		play.StartRound(tutorialDone: false);
+		Assert.Contains(step1, play.Screen);
+		play.Run("tap 320 900", "wait 1");
+		play.Drag(play.Board[3, 2], play.Board[3, 3], play.Board[3, 4]);
+		play.Run("back", "wait 1");
+		play.Tap("RESTART", 2);
+		Assert.Contains(step1, play.Screen);
+		play.Run("back", "wait 1");
+		play.Tap("EXIT", 2);
+		play.Tap("MENU", 3);
+		play.StartRound(tutorialDone: false);
+		Assert.Contains("\"TIME\\n", play.Screen);
+
+		play = new Play(play.Data);
+		play.StartRound(tutorialDone: false);
+		Assert.Contains("\"TIME\\n", play.Screen);
+	}
+
 	static void Round(Play play)
 	{
 		play.Run("wait 65");

@@ -43,9 +43,12 @@ public class Play
 		throw new Exception("no button " + text + " on screen:\n" + Screen);
 	}
 
-	/// <summary>From the main menu into a round of the mode's button, past the sign-in prompt.</summary>
-	public void StartRound(string button = "PLAY")
+	/// <summary>From the main menu into a round of the mode's button, past the sign-in prompt; a
+	/// player who has done the tutorial, unless the test plays it.</summary>
+	public void StartRound(string button = "PLAY", bool tutorialDone = true)
 	{
+		if (tutorialDone)
+			SaveManager.User.TutorialDone = true;
 		Tap(button);
 		if (Screen.Contains("LATER"))
 			Tap("LATER");
