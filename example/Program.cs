@@ -75,6 +75,15 @@ public static class Program
 		return true;
 	}
 
+	static bool OnScreen(Vector2 p) { return p.x >= 0 && p.x <= UnityEngine.Screen.width && p.y >= 0 && p.y <= UnityEngine.Screen.height; }
+
+	// the game board's background drawn by the dark toolkit
+	static bool DarkBoardShown()
+	{
+		return UIDialogsManager.Instance.getDialog(UIDialogsType.GAMEBOARD).transformChildren
+			.Exists(c => c.visible && c is UISprite && ((UISprite)c).manager == UIManager.Instance.bkgBlackToolkit);
+	}
+
 	static string Q(string s) { return "\"" + (s ?? "").Replace("\n", "\\n") + "\""; }
 
 	/// <summary>What a player would see: the loader's texts, the dialogs, the board, the leaderboard window.</summary>
@@ -87,16 +96,16 @@ public static class Program
 				sb.AppendLine(b != null ? "loader button " + b.gameObject.name + " " + Q(t.text) : "loader text " + Q(t.text));
 			}
 		foreach (string l in UI.describeScreen())
-			sb.AppendLine(l == "dialog UIDGameBoard" && UIManager.Instance.DarkTheme ? l + " (dark)" : l);
+			sb.AppendLine(l == "dialog UIDGameBoard" && DarkBoardShown() ? l + " (dark)" : l);
 		GameBoardManager board = GameBoardManager.Instance;
-		if (board != null && !GameManager.Instance.isGameOver && !UIDialogsManager.Instance.isModalDialogShown) {
+		if (board != null && board.Items != null && board.Items.Cast<Item>().Any(it => it != null && OnScreen(it.ScreenPosition))) {
 			Item first = board.Items[0, 0];
 			sb.AppendLine("board (colour@x,y, top row first), pieces like " + (first != null ? first.sprite.gameObject.name : "-") + ":");
 			for (int r = 0; r < board.rows; r++) {
 				var cells = new List<string>();
 				for (int c = 0; c < board.columns; c++) {
 					Item it = board.Items[r, c];
-					cells.Add(it == null ? "-" : it.type + "@" + (int)it.ScreenPosition.x + "," + (int)it.ScreenPosition.y);
+					cells.Add(it == null || !OnScreen(it.ScreenPosition) ? "-" : it.type + "@" + (int)it.ScreenPosition.x + "," + (int)it.ScreenPosition.y);
 				}
 				sb.AppendLine("  " + string.Join(" ", cells));
 			}
