@@ -1,12 +1,13 @@
 using UnityEngine;
 
-public class SuperHitColors : TSuperHit {
+public class SuperHitColors : SuperHitColor {
 
 	public SuperHitColors(SuperHitType pSuperHitType) : base(pSuperHitType) { }
 
 	protected override void preUpdateBoard(Item[,] items, int rows, int columns)
 	{
-		// The pieces around the targeted one take its colour first...
+		// The pieces around the targeted one take its colour first; then, as SuperHitColor, every
+		// piece of that colour joins the chain.
 		if( this.item == null ) return;
 		for( int r = 0; r < rows; r++ )
 		{
@@ -18,15 +19,5 @@ public class SuperHitColors : TSuperHit {
 				}
 			}
 		}
-	}
-
-	protected override bool onAddItem(Item item, ChainItems chainItems)
-	{
-		// ...then every piece of that colour joins the chain.
-		if( item != null && this.item != null && item.checkType(this.item.type) )
-		{
-			return (addItemType(item, chainItems));
-		}
-		return false;
 	}
 }
