@@ -1,10 +1,9 @@
 using UnityEngine;
-using System.Collections.Generic;
-using System.Text.Json;
+using System.Collections;
 
 /// <summary>
 /// Texts of the chosen language (EN, RU, ZH-cn) from Resources/strings/&lt;id&gt;.json, one JSON
-/// object key -> text; a key the language lacks falls back to EN, an unknown key to itself.
+/// object key -> text (every file holds every key); an unknown key gives itself.
 /// </summary>
 public class LanguageManager : ScriptableObject
 {
@@ -12,8 +11,7 @@ public class LanguageManager : ScriptableObject
 	private static readonly string[] languages = { "EN", "RU", "ZH-cn" };
 
 	private string languageId = "EN";
-	private Dictionary<string, string> texts;
-	private Dictionary<string, string> textsEN;
+	private Hashtable texts;
 
 	public static LanguageManager Instance
 	{
@@ -38,9 +36,8 @@ public class LanguageManager : ScriptableObject
 	public void setLanguage(string id)
 	{
 		if (System.Array.IndexOf(languages, id) < 0) id = "EN";
-		if (textsEN == null) textsEN = loadTexts("EN");
 		languageId = id;
-		texts = (id == "EN") ? textsEN : loadTexts(id);
+		texts = loadTexts(id);
 	}
 
 	public static string getLanguageID()
@@ -50,19 +47,18 @@ public class LanguageManager : ScriptableObject
 
 	public static string getText(string key)
 	{
-		string text;
-		if (instance != null && key != null && (instance.texts.TryGetValue(key, out text) || instance.textsEN.TryGetValue(key, out text)))
-			return text;
+		if (instance != null && key != null && instance.texts.ContainsKey(key))
+			return (string)instance.texts[key];
 		return key;
 	}
 
-	private static Dictionary<string, string> loadTexts(string id)
+	private static Hashtable loadTexts(string id)
 	{
 		TextAsset asset = Resources.Load("strings/" + id, typeof(TextAsset)) as TextAsset;
 		if (asset == null) {
 			Debug.LogWarning("LanguageManager: no strings for " + id);
-			return new Dictionary<string, string>();
+			return new Hashtable();
 		}
-		return JsonSerializer.Deserialize<Dictionary<string, string>>(asset.text);
+		return MiniJsonExtensions.hashtableFromJson(asset.text);
 	}
 }
