@@ -37,9 +37,7 @@ public class GameManager : MonoBehaviour
 
 	void Start()
 	{
-		// the tables are static: a second start (a test) keeps them
-		if (Definitions.itemsType.Count == 0)
-			Definitions.Initialize();
+		Definitions.Initialize();
 		ScriptableObject.CreateInstance<SuperHitManager>();
 		SuperHitManager.Instance.loadItemsData(MiniJsonExtensions.hashtableFromJson(Definitions.loadTextFile("superHits", "levels/superHits")));
 		UIManager.Instance.InitializeUI();

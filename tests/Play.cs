@@ -15,6 +15,9 @@ public class Play
 	{
 		Data = data ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 		Host.Log = s => Log.AppendLine(s);
+		// the game fills its static tables once a run
+		Definitions.itemsType.Clear();
+		Definitions.themesProtIds.Clear();
 		Scenes.Start(640, 960, Data, seed);
 		Run("wait 3");
 		if (skipThemes)
