@@ -4,7 +4,7 @@ using System;
 using UnityEngine;
 
 public static class AdBuddizBinding {
-	public enum ABLogLevel { Info, Error, Silent }
+	public enum ABLogLevel { Info }
 	static bool ready;
 	static AdBuddizBinding() { Host.Resetting += () => ready = false; }
 

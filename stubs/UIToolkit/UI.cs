@@ -18,16 +18,11 @@ public interface IUITouchable
 // Unity's values.
 public class UITouchWrapper
 {
-	public Vector2 position, deltaPosition;
-	public TouchPhase phase;
-	public int fingerId;
+	public Vector2 deltaPosition;
 
 	public UITouchWrapper(Touch touch)
 	{
-		position = touch.position;
 		deltaPosition = touch.deltaPosition;
-		phase = touch.phase;
-		fingerId = touch.fingerId;
 	}
 }
 

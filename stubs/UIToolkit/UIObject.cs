@@ -361,7 +361,7 @@ public class UIStateButton : UIButton
 	}
 }
 
-public enum UITextAlignMode { Left, Center, Right }
+public enum UITextAlignMode { Left, Center }
 
 // A bitmap font: the line height is the size at the end of the font name (50 for
 // ".../fntNotoSansCJKSCRegular50") times UI.scaleUI; every character is half a line height wide.

@@ -1,13 +1,13 @@
-// Stand-in for Unity's immediate-mode GUI (GUI, GUIStyle, GUISkin, GUIContent): each control drawn is
+// Stand-in for Unity's immediate-mode GUI (GUI, GUIStyle, GUISkin): each control drawn is
 // recorded in Host.GuiControls; a button is clicked when a touch ends inside it in that frame.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum FontStyle { Normal, Bold }
+	public enum TextAnchor { UpperLeft, MiddleCenter, LowerLeft }
+	public enum ScaleMode { ScaleToFit }
 
 	public partial class GUIStyleState
 	{
@@ -21,25 +21,11 @@ namespace UnityEngine
 		public int fontSize;
 		public FontStyle fontStyle;
 		public TextAnchor alignment;
-		public bool wordWrap;
-		public string name = "";
-		public static GUIStyle none => new GUIStyle();
 	}
 
 	public partial class GUISkin : ScriptableObject
 	{
-		public GUIStyle box = new GUIStyle(), label = new GUIStyle(), button = new GUIStyle(), toggle = new GUIStyle(), window = new GUIStyle();
-	}
-
-	public partial class GUIContent
-	{
-		public string text = "";
-		public Texture image;
-		public string tooltip = "";
-		public GUIContent() { }
-		public GUIContent(string text) { this.text = text; }
-		public GUIContent(Texture image) { this.image = image; }
-		public static GUIContent none => new GUIContent();
+		public GUIStyle label = new GUIStyle(), button = new GUIStyle(), window = new GUIStyle();
 	}
 
 	public static partial class GUI
@@ -48,8 +34,7 @@ namespace UnityEngine
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		static GUISkin _skin, defaultSkin;
 		public static GUISkin skin { get => _skin ??= defaultSkin ??= new GUISkin(); set => _skin = value; }
-		public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
-		public static int depth;
+		public static Color backgroundColor = Color.white;
 		public static bool enabled = true;
 		// Group origin and clip rect in GUI coordinates before the matrix.
 		static Vector2 origin;
@@ -63,8 +48,7 @@ namespace UnityEngine
 		{
 			matrix = Matrix4x4.identity;
 			_skin = null;
-			color = backgroundColor = contentColor = Color.white;
-			depth = 0;
+			backgroundColor = Color.white;
 			enabled = true;
 			origin = Vector2.zero;
 			clip = new Rect(-1e6f, -1e6f, 2e6f, 2e6f);
@@ -97,14 +81,7 @@ namespace UnityEngine
 
 		public static void Label(Rect position, string text) => Draw("Label", position, text);
 		public static void Label(Rect position, string text, GUIStyle style) => Draw("Label", position, text);
-		public static void Label(Rect position, GUIContent content) => Draw("Label", position, content.text);
-		public static void Box(Rect position, string text) => Draw("Box", position, text);
-		public static void Box(Rect position, string text, GUIStyle style) => Draw("Box", position, text);
 		public static bool Button(Rect position, string text) => Clicked(Draw("Button", position, text));
-		public static bool Button(Rect position, string text, GUIStyle style) => Clicked(Draw("Button", position, text));
-		public static bool Button(Rect position, GUIContent content) => Clicked(Draw("Button", position, content.text));
-		public static bool Toggle(Rect position, bool value, string text) => Clicked(Draw("Toggle", position, text)) ? !value : value;
-		public static void DrawTexture(Rect position, Texture image) => Draw("Texture", position, image?.name);
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) => Draw("Texture", position, image?.name);
 
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
@@ -114,7 +91,6 @@ namespace UnityEngine
 			try { func(id); } finally { EndGroup(); }
 			return clientRect;
 		}
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) => Window(id, clientRect, func, text);
 
 		public static void BeginGroup(Rect position)
 		{
@@ -128,7 +104,6 @@ namespace UnityEngine
 			if (groups.Count > 0) (origin, clip) = groups.Pop();
 		}
 		// The view scrolls by what the caller passes; it returns the position unchanged.
-		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) => BeginScrollView(position, scrollPosition, viewRect, false, false);
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical)
 		{
 			BeginGroup(position);

@@ -19,7 +19,6 @@ namespace UnityEngine
 			public string Kind;
 			public string Text;
 			public Rect ScreenRect;
-			public override string ToString() => Kind + " \"" + Text + "\" " + ScreenRect;
 		}
 		// Controls drawn by the last OnGUI pass, in GUI coordinates (origin top-left, y down) after GUI.matrix.
 		public static readonly List<GuiControl> GuiControls = new List<GuiControl>();
@@ -60,7 +59,6 @@ namespace UnityEngine
 			Application.persistentDataPath = Path.GetFullPath(dataPath);
 			Directory.CreateDirectory(Application.persistentDataPath);
 			Application.dataPath = Path.Combine(Application.persistentDataPath, "_app");
-			Application.loadedLevel = 0;
 			Resources.Reset(resourcesPath);
 			Random.InitState(seed);
 			time = realTime = lastTouch = 0;
@@ -78,8 +76,7 @@ namespace UnityEngine
 			if (!scenes.TryGetValue(level, out var build)) { Debug.LogError("Level " + level + " is not registered (Host.RegisterScene)"); return; }
 			if (!additive)
 			{
-				foreach (var g in objects.ToArray()) if (!g.destroyed && g.transform.parent is null && !g.keep) Object.DestroyNow(g);
-				Application.loadedLevel = level;
+				foreach (var g in objects.ToArray()) if (!g.destroyed && g.transform.parent is null) Object.DestroyNow(g);
 			}
 			deferDepth++;
 			try { build(); } finally { EndDefer(); }
@@ -118,7 +115,7 @@ namespace UnityEngine
 			realTime += FrameStep;
 			var loads = asyncLoads.ToArray();
 			asyncLoads.Clear();
-			foreach (var (level, op) in loads) { LoadScene(level, true); op.isDone = true; op.progress = 1f; }
+			foreach (var (level, op) in loads) { LoadScene(level, true); op.isDone = true; }
 			ApplyInput();
 			for (bool again = true; again;)
 			{
@@ -127,7 +124,7 @@ namespace UnityEngine
 					if (!mb.started && mb.enabledCalled && !mb.destroyed)
 					{
 						mb.started = again = true;
-						if (Send(mb, "Start") is IEnumerator e) mb.StartCoroutine(e);
+						Send(mb, "Start");
 					}
 			}
 			Phase("Update");
@@ -156,15 +153,15 @@ namespace UnityEngine
 		// One queued touch event per frame; a held touch without events is Stationary.
 		static void ApplyInput()
 		{
-			Input.escDown = Input.escUp = false;
+			Input.escUp = false;
 			if (Input.escHeld) { Input.escHeld = false; Input.escUp = true; }
-			else if (backPending > 0) { backPending--; Input.escHeld = Input.escDown = true; }
+			else if (backPending > 0) { backPending--; Input.escHeld = true; }
 			var t = Input.touch;
 			if (Input.touching && t.phase == TouchPhase.Ended) Input.touching = false;
 			if (touchEvents.Count > 0)
 			{
 				var (kind, p) = touchEvents.Dequeue();
-				if (kind == 0) { t = new Touch { position = p, phase = TouchPhase.Began, tapCount = 1 }; Input.touching = true; lastTouch = realTime; }
+				if (kind == 0) { t = new Touch { position = p, phase = TouchPhase.Began }; Input.touching = true; lastTouch = realTime; }
 				else if (Input.touching)
 				{
 					t.deltaPosition = p - t.position;
@@ -176,7 +173,6 @@ namespace UnityEngine
 			}
 			else if (Input.touching) { t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; }
 			Input.touch = t;
-			if (Input.touching) Input.lastPosition = t.position;
 		}
 		internal static bool TouchEnded(out Vector2 p)
 		{
@@ -249,19 +245,16 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class YieldInstruction { }
-	public sealed partial class WaitForEndOfFrame : YieldInstruction { }
-	public sealed partial class WaitForSeconds : YieldInstruction
+	public sealed partial class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public partial class AsyncOperation : YieldInstruction
+	public partial class AsyncOperation
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get; internal set; }
 	}
-	public sealed partial class Coroutine : YieldInstruction
+	public sealed partial class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator root;
@@ -271,12 +264,10 @@ namespace UnityEngine
 		internal double until;
 		internal int frame;
 		internal bool done;
-		// Anything not listed (null, WWW, WaitForEndOfFrame, true ...) waits one frame.
+		// Anything not listed (null, WWW, true ...) waits one frame.
 		internal bool Ready() => wait switch
 		{
 			WaitForSeconds _ => Host.time >= until,
-			Coroutine c => c.done,
-			AsyncOperation a => a.isDone,
 			_ => true
 		};
 	}
@@ -289,8 +280,6 @@ namespace UnityEngine
 		public static int frameCount { get; internal set; }
 		public static float time => (float)Host.time;
 		public static float realtimeSinceStartup => (float)Host.realTime;
-		public static float unscaledTime => (float)Host.realTime;
-		public static float unscaledDeltaTime => Host.FrameStep;
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -301,29 +290,22 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Home = 278, Menu = 319, Mouse0 = 323, Mouse1 = 324 }
+	public enum KeyCode { Escape = 27 }
 
 	// One touch at most, fed by Host.TouchDown/Move/Up; mouse button 0 mirrors it; Escape is the back key.
 	public static partial class Input
 	{
-		internal static bool touching, escDown, escHeld, escUp;
+		internal static bool touching, escHeld, escUp;
 		internal static Touch touch;
-		internal static Vector2 lastPosition;
-		public static bool multiTouchEnabled = true;
-		internal static void Clear() { touching = escDown = escHeld = escUp = false; touch = default; lastPosition = Vector2.zero; }
+		internal static void Clear() { touching = escHeld = escUp = false; touch = default; }
 		public static int touchCount => touching ? 1 : 0;
 		public static Touch[] touches => touching ? new[] { touch } : new Touch[0];
 		public static Touch GetTouch(int index) => touches[index];
-		public static Vector3 mousePosition => lastPosition;
-		public static bool GetMouseButton(int button) => button == 0 && touching && touch.phase != TouchPhase.Ended;
-		public static bool GetMouseButtonDown(int button) => button == 0 && touching && touch.phase == TouchPhase.Began;
 		public static bool GetMouseButtonUp(int button) => button == 0 && touching && touch.phase == TouchPhase.Ended;
 		public static bool GetKey(KeyCode key) => key == KeyCode.Escape && escHeld;
-		public static bool GetKeyDown(KeyCode key) => key == KeyCode.Escape && escDown;
 		public static bool GetKeyUp(KeyCode key) => key == KeyCode.Escape && escUp;
 	}
 
@@ -333,8 +315,8 @@ namespace UnityEngine
 		public static int height { get; internal set; } = 960;
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Russian = 30, Spanish = 34, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+	public enum RuntimePlatform { Android = 11 }
+	public enum SystemLanguage { Chinese = 6, English = 10, Russian = 30, ChineseSimplified = 40, ChineseTraditional = 41 }
 
 	public static partial class Application
 	{
@@ -343,11 +325,7 @@ namespace UnityEngine
 		public static string persistentDataPath { get; internal set; } = Path.GetFullPath(".");
 		public static string dataPath { get; internal set; } = Path.Combine(Path.GetFullPath("."), "_app");
 		public static int targetFrameRate = -1;
-		public static bool isPlaying => true;
-		public static bool isEditor => false;
-		public static int loadedLevel { get; internal set; }
 		public static void LoadLevel(int index) => Host.LoadScene(index, false);
-		public static void LoadLevelAdditive(int index) => Host.LoadScene(index, true);
 		// The scene is built at the start of the next frame; isDone from then on.
 		public static AsyncOperation LoadLevelAdditiveAsync(int index) => Host.LoadSceneAsync(index);
 		public static void OpenURL(string url) => Host.Log?.Invoke("OpenURL: " + url);
@@ -358,15 +336,13 @@ namespace UnityEngine
 		}
 	}
 
-	// Text assets are files under the folder given to Host.Reset; art is a 64x64 blank placeholder.
+	// Text assets are files under the folder given to Host.Reset; art is a blank placeholder.
 	public static partial class Resources
 	{
 		static string root = ".";
 		static readonly string[] textExts = { ".txt", ".json", ".bytes" };
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		internal static void Reset(string folder) { root = folder ?? "."; cache.Clear(); }
-		public static Object Load(string path) => Load(path, typeof(Object));
-		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 		public static Object Load(string path, Type type)
 		{
 			string key = type.Name + ":" + path;
@@ -384,17 +360,12 @@ namespace UnityEngine
 					string f = Path.Combine(root, path + ext);
 					if (File.Exists(f)) return new TextAsset(File.ReadAllBytes(f)) { name = name };
 				}
-			if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(64, 64) { name = name };
-			if (type == typeof(Sprite)) return new Sprite { name = name, texture = new Texture2D(64, 64) { name = name }, rect = new Rect(0, 0, 64, 64) };
+			if (type == typeof(Sprite)) return new Sprite { name = name };
 			return null;
 		}
 		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
 		public static Object[] LoadAll(string path, Type type)
 		{
-			string dir = Path.Combine(root, path);
-			if (type == typeof(TextAsset))
-				return !Directory.Exists(dir) ? new Object[0] : Directory.GetFiles(dir).Where(f => textExts.Contains(Path.GetExtension(f))).OrderBy(f => f)
-					.Select(f => Load(Path.Combine(path, Path.GetFileNameWithoutExtension(f)), type)).ToArray();
 			var one = Load(path, type);
 			return one is null ? new Object[0] : new[] { one };
 		}
@@ -403,33 +374,23 @@ namespace UnityEngine
 	public static partial class Debug
 	{
 		public static void Log(object message) => Host.Log?.Invoke(message?.ToString() ?? "Null");
-		public static void Log(object message, Object context) => Log(message);
 		public static void LogWarning(object message) => Log(message);
-		public static void LogWarning(object message, Object context) => Log(message);
 		public static void LogError(object message) => Log(message);
-		public static void LogError(object message, Object context) => Log(message);
 		public static void LogException(Exception exception) => Log(exception.ToString());
 	}
 
 	// There is no network here: every request is done at once and fails.
-	public partial class WWW : IDisposable
+	public partial class WWW
 	{
-		public WWW(string url) { this.url = url; }
-		public WWW(string url, byte[] postData) : this(url) { }
-		public string url { get; }
-		public bool isDone => true;
-		public float progress => 1f;
+		public WWW(string url) { }
 		public string error => "Could not resolve host: no network in this stand-in";
 		public string text => "";
-		public byte[] bytes => new byte[0];
-		public Texture2D texture => new Texture2D(8, 8);
 		// A failed download leaves Unity's 8x8 error image in the texture.
-		public void LoadImageIntoTexture(Texture2D tex) { tex.width = 8; tex.height = 8; }
-		public void Dispose() { }
+		public void LoadImageIntoTexture(Texture2D tex) { tex.height = 8; }
 	}
 
 	// Answers only what the game asks of Android: the activity's files folder (= persistentDataPath).
-	public partial class AndroidJavaObject : IDisposable
+	public partial class AndroidJavaObject
 	{
 		readonly string className;
 		readonly object value;
@@ -440,21 +401,14 @@ namespace UnityEngine
 			{
 				case "com.unity3d.player.UnityPlayer.currentActivity": return new AndroidJavaObject("android.app.Activity");
 				case "android.app.Activity.getFilesDir": return new AndroidJavaObject("java.io.File", Application.persistentDataPath);
-				case "java.io.File.getCanonicalPath":
-				case "java.io.File.getAbsolutePath":
-				case "java.io.File.getPath": return Path.GetFullPath((string)value);
+				case "java.io.File.getCanonicalPath": return Path.GetFullPath((string)value);
 			}
 			Debug.LogWarning("AndroidJavaObject: no answer for " + className + "." + member);
 			return null;
 		}
 		static T As<T>(object o) => o is T t ? t : default;
-		public T Get<T>(string fieldName) => As<T>(Answer(fieldName));
 		public T GetStatic<T>(string fieldName) => As<T>(Answer(fieldName));
 		public T Call<T>(string methodName, params object[] args) => As<T>(Answer(methodName));
-		public void Call(string methodName, params object[] args) => Answer(methodName);
-		public T CallStatic<T>(string methodName, params object[] args) => As<T>(Answer(methodName));
-		public void CallStatic(string methodName, params object[] args) => Answer(methodName);
-		public void Dispose() { }
 	}
 	public partial class AndroidJavaClass : AndroidJavaObject
 	{

@@ -16,8 +16,6 @@ namespace UnityEngine
 		internal bool destroyed;
 		string _name = "";
 		public virtual string name { get => _name; set => _name = value; }
-		public int GetInstanceID() => id;
-		public override string ToString() => name + " (" + GetType().Name + ")";
 		static bool Dead(Object o) => o is null || o.destroyed;
 		// Destroyed objects compare equal to null, as in Unity.
 		public static implicit operator bool(Object o) => !Dead(o);
@@ -33,7 +31,6 @@ namespace UnityEngine
 			if (t > 0 || Host.inFrame) Host.doomed.Add((Host.time + t, obj));
 			else DestroyNow(obj);
 		}
-		public static void DestroyImmediate(Object obj) => DestroyNow(obj);
 		internal static void DestroyNow(Object obj)
 		{
 			if (Dead(obj) || obj is Transform) return;
@@ -63,14 +60,6 @@ namespace UnityEngine
 				Host.others.Remove(obj);
 			}
 		}
-		public static void DontDestroyOnLoad(Object obj)
-		{
-			var g = obj as GameObject ?? (obj as Component)?.gameObject;
-			if (g is object) g.transform.root.gameObject.keep = true;
-		}
-
-		public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-		public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
 		public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
 		public static Object[] FindObjectsOfType(Type type)
 		{
@@ -85,18 +74,14 @@ namespace UnityEngine
 		}
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum SendMessageOptions { RequireReceiver }
 
 	public sealed partial class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool keep;
 		bool active = true;
-		public string tag = "Untagged";
-		public int layer;
 		public Transform transform { get; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, Type.EmptyTypes) { }
 		public GameObject(string name, params Type[] types)
 		{
@@ -109,7 +94,6 @@ namespace UnityEngine
 			foreach (var t in types) if (t != tt) AddComponent(t);
 		}
 
-		public bool activeSelf => active;
 		public bool activeInHierarchy => !destroyed && active && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 		public void SetActive(bool value)
 		{
@@ -145,9 +129,6 @@ namespace UnityEngine
 			return c;
 		}
 		public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default; }
-		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
-		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
 			Subtree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
 
@@ -170,7 +151,6 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject is null ? base.name : gameObject.name; set { if (gameObject is object) gameObject.name = value; } }
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		internal virtual bool EnabledSelf => true;
 
 		// Awake once, then OnEnable; while a scene is being built both wait for the build's end.
@@ -188,66 +168,20 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
-		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.SendMessage(methodName, value, options);
 	}
 
-	public partial class Transform : Component, IEnumerable
+	public partial class Transform : Component
 	{
 		Transform _parent;
 		internal readonly List<Transform> children = new List<Transform>();
-		public Vector3 localPosition { get; set; }
-		public Quaternion localRotation { get; set; } = Quaternion.identity;
-		public Vector3 localScale { get; set; } = Vector3.one;
 
 		public Transform parent { get => _parent; set => SetParent(value); }
-		public void SetParent(Transform p, bool worldPositionStays = true)
+		public void SetParent(Transform p)
 		{
 			if (ReferenceEquals(p, _parent)) return;
-			Vector3 wp = position; Quaternion wr = rotation;
 			GameObject.Change(gameObject, () => { Unlink(); _parent = p; p?.children.Add(this); });
-			if (worldPositionStays) { position = wp; rotation = wr; }
 		}
 		internal void Unlink() { _parent?.children.Remove(this); _parent = null; }
-		public Transform root { get { var t = this; while (t._parent is object) t = t._parent; return t; } }
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
-		public Transform Find(string path)
-		{
-			var t = this;
-			foreach (var part in path.Split('/')) if ((t = t?.children.FirstOrDefault(c => c.name == part)) is null) return null;
-			return t;
-		}
-		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-
-		public Vector3 position
-		{
-			get => _parent is null ? localPosition : _parent.TransformPoint(localPosition);
-			set => localPosition = _parent is null ? value : _parent.InverseTransformPoint(value);
-		}
-		public Quaternion rotation
-		{
-			get => _parent is null ? localRotation : _parent.rotation * localRotation;
-			set => localRotation = _parent is null ? value : Quaternion.Inverse(_parent.rotation) * value;
-		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-		public Vector3 lossyScale => _parent is null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
-		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-		public Vector3 InverseTransformPoint(Vector3 p)
-		{
-			Vector3 s = lossyScale, v = Quaternion.Inverse(rotation) * (p - position);
-			return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
-		}
-	}
-
-	// Made by `new GameObject(name, typeof(RectTransform))`, as uGUI objects are.
-	public partial class RectTransform : Transform
-	{
-		public Vector2 sizeDelta { get; set; }
 	}
 
 	public partial class Behaviour : Component
@@ -264,7 +198,6 @@ namespace UnityEngine
 				else if (enabledCalled) { enabledCalled = false; Host.Send(this, "OnDisable"); }
 			}
 		}
-		public bool isActiveAndEnabled => enabledCalled;
 		internal override bool EnabledSelf => _enabled;
 	}
 
@@ -280,7 +213,6 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(string methodName) => Stop(c => c.method == methodName);
 		public void StopCoroutine(IEnumerator routine) => Stop(c => ReferenceEquals(c.root, routine));
-		public void StopCoroutine(Coroutine routine) => Stop(c => ReferenceEquals(c, routine));
 		public void StopAllCoroutines() => Stop(c => true);
 		void Stop(Func<Coroutine, bool> which)
 		{
@@ -318,69 +250,46 @@ namespace UnityEngine
 
 	public partial class Camera : Behaviour
 	{
-		public bool orthographic = true;
-		public float orthographicSize = 5f;
-		public Color backgroundColor = Color.black;
-		public static Camera main
-		{
-			get
-			{
-				var all = Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
-				return all.FirstOrDefault(c => c.tag == "MainCamera") ?? all.FirstOrDefault();
-			}
-		}
 	}
 
-	// Sound plays nothing; the global pause and volume are kept.
+	// Sound plays nothing; the global pause is kept.
 	public partial class AudioListener : Behaviour
 	{
 		public static bool pause;
-		public static float volume = 1f;
 	}
 
 	public partial class GUIText : Behaviour
 	{
 		public string text = "";
-		public Vector2 pixelOffset;
 		public Material material = new Material();
-		public Color color = Color.white;
-		public int fontSize;
-		public TextAnchor anchor;
 	}
 
 	public partial class Material : Object
 	{
 		public Color color = Color.white;
-		public Texture mainTexture;
 	}
 
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3 }
 
 	public partial class Texture : Object
 	{
-		public int width { get; internal set; }
 		public int height { get; internal set; }
 	}
 
 	public partial class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { this.height = height; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 	}
 
 	public partial class Sprite : Object
 	{
-		public Texture2D texture { get; internal set; }
-		public Rect rect { get; internal set; }
 	}
 
 	public partial class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
 		internal TextAsset(byte[] data) { this.data = data; }
-		public byte[] bytes => data;
 		public string text => new StreamReader(new MemoryStream(data), Encoding.UTF8, true).ReadToEnd();
-		public override string ToString() => text;
 	}
 }

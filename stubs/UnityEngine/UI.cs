@@ -10,8 +10,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) => calls.Add(call);
-		public void RemoveListener(UnityAction call) => calls.Remove(call);
-		public void RemoveAllListeners() => calls.Clear();
 		public void Invoke() { foreach (var c in calls.ToArray()) c(); }
 	}
 }
@@ -20,30 +18,24 @@ namespace UnityEngine.UI
 {
 	public partial class Graphic : MonoBehaviour
 	{
-		public Color color = Color.white;
 	}
 
 	public partial class Text : Graphic
 	{
 		public string text = "";
 		public int fontSize = 14;
-		public FontStyle fontStyle;
-		public TextAnchor alignment;
 	}
 
 	public partial class Image : Graphic
 	{
 		public Sprite sprite;
-		// Sizes the RectTransform (when the object has one) to the sprite's pixels.
 		public void SetNativeSize()
 		{
-			if (sprite is object && transform is RectTransform rt) rt.sizeDelta = sprite.rect.size;
 		}
 	}
 
 	public partial class Selectable : MonoBehaviour
 	{
-		public bool interactable = true;
 	}
 
 	public partial class Button : Selectable
