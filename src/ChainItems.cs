@@ -247,10 +247,9 @@ public class ChainItems
 	}
 
 	private void checkChainDrop(bool superHit,bool chainClosed){
-		// Reads items 0 and 1, so the chain must hold at least two items; "near" means they share
-		// a column or row.
-		bool near=this.chainItems[0].column==this.chainItems[1].column 
-			|| this.chainItems[0].row==this.chainItems[1].row ;
+		// "near" means items 0 and 1 share a column or row; a super hit's chain may hold only one.
+		bool near=this.chainItems.Count>1 && (this.chainItems[0].column==this.chainItems[1].column 
+			|| this.chainItems[0].row==this.chainItems[1].row) ;
 		TFiguresType figureType=this.arrowLine.getFigureType(chainClosed,near);
 		if(!superHit){
 			int soundID=1;
@@ -342,7 +341,7 @@ public class ChainItems
 		if (this.rayTween != null && this.rayTween.isRunning) {
 			this.rayTween.Stop(true);
 				}
-		if (this.figureTween != null && this.rayTween.isRunning) {
+		if (this.figureTween != null && this.figureTween.isRunning) {
 			this.figureTween.Stop(true);
 		}
 	}

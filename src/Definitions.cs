@@ -63,6 +63,7 @@ public static class Definitions
 		}catch(Exception e){
 			Dictionary<string, string> param = new Dictionary<string, string>();
 			param["Exception"]=e.ToString();
+			Debug.LogError("saveTextFile: "+param["Exception"]);
 			
 			
 			failed= false;

@@ -231,11 +231,6 @@ public class GameBoardManager : MonoBehaviour
 		bool updateItems = false;
 		bool dirty = hit.updateBoard(items, rows, columns, ChainItems.Instance, ref updateItems);
 		hit.updateChain(ChainItems.Instance);
-		// ChainItems.checkChainDrop reads the first two pieces of the chain.
-		if (dirty && ChainItems.Instance.CountItems < 2) {
-			ChainItems.Instance.resetChain();
-			return updateItems;
-		}
 		if (dirty)
 			ChainItems.Instance.dropChain(true);
 		return dirty || updateItems;

@@ -34,7 +34,7 @@ public class HUDFPS : MonoBehaviour {
 		timeleft -= Time.deltaTime;
 		// Sums per-frame rates scaled by timeScale, so at 50 frames/s and scale 1 each frame adds
 		// 50; paused time adds 0.
-		accum += Time.timeScale/Time.deltaTime;
+		accum += Time.deltaTime > 0 ? Time.timeScale/Time.deltaTime : 0;
 		++frames;
 		
 		// Interval ended - update GUI text and start new interval

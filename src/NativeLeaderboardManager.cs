@@ -15,11 +15,11 @@ public class NativeLeaderboardManager : MonoBehaviour {
     }
     
     protected void OnDestroy() {
-        instance = null;                                
+        if (instance == this) instance = null;
     }
 
     /// <summary>
-    /// The first enabled instance wins and later ones are not registered; OnDestroy on any instance
+    /// The first enabled instance wins and later ones are not registered; OnDestroy on that instance
     /// clears the shared reference.
     /// </summary>
     void InitMe() {

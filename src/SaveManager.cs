@@ -31,7 +31,7 @@ public class SaveManager : ScriptableObject
 
     protected void OnDestroy()
     {
-        instance = null;
+        if (instance == this) instance = null;
     }
 
 	public static string DataPath
@@ -49,11 +49,14 @@ public class SaveManager : ScriptableObject
 
 		workingFolder = Application.persistentDataPath;
 		// get android path from unity api
-        AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        // Overwrites the persistentDataPath value above with the activity's canonical files
-        // directory; this needs a running Android activity.
-        workingFolder = currentActivity.Call<AndroidJavaObject>("getFilesDir").Call<string>("getCanonicalPath");
+		if (Application.platform == RuntimePlatform.Android) {
+        using (AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+        using (AndroidJavaObject filesDir = currentActivity.Call<AndroidJavaObject>("getFilesDir"))
+        // On Android, overwrites the persistentDataPath value above with the activity's canonical
+        // files directory.
+        workingFolder = filesDir.Call<string>("getCanonicalPath");
+		}
 
         cryptoOn = true;
         userData = new UserData();

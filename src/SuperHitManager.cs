@@ -14,8 +14,8 @@ public class SuperHitManager : ScriptableObject, ISaved {
 	
 	private static SuperHitManager instance = null;
 	/// <summary>
-	/// Static so lookups work before an instance exists; cleared on destroy so a new instance can
-	/// refill it without duplicate-key errors.
+	/// Static so lookups work before an instance exists; cleared when the instance is destroyed so a
+	/// new instance can refill it without duplicate-key errors.
 	/// </summary>
 	public static Dictionary<string, SuperHitType> superHitsTypeId = new Dictionary<string, SuperHitType>();
 	
@@ -186,6 +186,7 @@ public class SuperHitManager : ScriptableObject, ISaved {
 	
 	protected void OnDestroy()
 	{
+		if( instance != this ) return;
 		superHitsTypeId.Clear();
 		superHitsTypes.Clear();
 		instance = null;
@@ -228,12 +229,11 @@ public class SuperHitManager : ScriptableObject, ISaved {
 				if( superHitsTypeId.ContainsKey(id) )
 				{
 					SuperHitType hitType = superHitsTypeId[id];
-					// The type is listed even when its settings fail to load, yet superHits lacks
-					// it, so lookups by this list can throw.
-					superHitsTypes.Add(hitType);
+					// Only a type whose settings load is listed, so lookups by this list find it.
 					TSuperHit superHit = createSuperHit(hitType);
 					if( superHit.initializeLoad(itemData) == true )
 					{
+						superHitsTypes.Add(hitType);
 						superHits.Add(hitType, superHit);
 					}
 					else

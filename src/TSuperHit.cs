@@ -311,7 +311,7 @@ public class TSuperHit
 
 	public bool save(StreamWriter fileWriter)
 	{
-		bool success = false;
+		bool success = true;
 
 		fileWriter.Write((int)superHitType);
 		fileWriter.Write(" ");

@@ -53,4 +53,16 @@ public class SaveTests
 		Assert.Equal(1, GameManager.Instance.Level);
 		Assert.Contains("dialog UIDMainMenu", again.Screen);
 	}
+
+	[Fact]
+	public void ASecondSaveManagerDestroyedLeavesTheFirst()
+	{
+		Play play = new Play();
+		UnityEngine.Object.Destroy(UnityEngine.ScriptableObject.CreateInstance("SaveManager"));
+		Assert.NotNull(SaveManager.User);
+		GameManager.Instance.IncCoins = 500;
+		GameManager.Instance.SaveGameData(false);
+		new Play(play.Data);
+		Assert.Equal(500, GameManager.Instance.coins);
+	}
 }

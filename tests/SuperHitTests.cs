@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -74,6 +76,29 @@ public class SuperHitTests
 			for (int c = 2; c <= 4; c++)
 				if (play.Board[r, c].type == t) outside--;
 		Assert.Equal(outside + 9, Hit(play, SuperHitType.ClearColors, 3, 3));
+
+		// a colour with one piece on the board: the hit clears that one
+		play.Run("wait 2");
+		foreach (Item it in play.Board)
+			play.Set(it.row, it.column, ItemType.Blue);
+		play.Set(2, 2, ItemType.Red);
+		SuperHitManager.Instance.buySuperHit(SuperHitType.ClearColor);
+		Assert.Equal(1, Hit(play, SuperHitType.ClearColor, 2, 2));
+		Assert.Equal(0, ChainItems.Instance.CountItems);
+	}
+
+	[Fact]
+	public void AHitWhoseSettingsFailIsLeftOut()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(data, "_app"));
+		File.WriteAllText(Path.Combine(data, "_app", "superHits.txt"), "{ \"1\": { \"id\": \"1\", \"time\": \"12\", \"cost\": \"100\", \"count\": \"3\", \"default\": \"1\", \"description\": \"t\" },"
+			+ " \"2\": { \"id\": \"4\", \"time\": \"15\", \"count\": \"3\", \"default\": \"1\", \"description\": \"c\" } }");
+		Play play = new Play(data);
+		Assert.Contains("dialog UIDMainMenu", play.Screen);
+		Assert.Equal(-1, Count(play, SuperHitType.ClearCross));
+		play.StartRound();
+		Assert.Contains("[super01.png]", play.Screen);
 	}
 
 	[Fact]

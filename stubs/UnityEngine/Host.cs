@@ -390,7 +390,7 @@ namespace UnityEngine
 	}
 
 	// Answers only what the game asks of Android: the activity's files folder (= persistentDataPath).
-	public partial class AndroidJavaObject
+	public partial class AndroidJavaObject : IDisposable
 	{
 		readonly string className;
 		readonly object value;
@@ -409,6 +409,7 @@ namespace UnityEngine
 		static T As<T>(object o) => o is T t ? t : default;
 		public T GetStatic<T>(string fieldName) => As<T>(Answer(fieldName));
 		public T Call<T>(string methodName, params object[] args) => As<T>(Answer(methodName));
+		public void Dispose() { }
 	}
 	public partial class AndroidJavaClass : AndroidJavaObject
 	{
