@@ -170,6 +170,7 @@ public class UIDLogin : UIDialog
 			
 		} else {
 			localPosition = onScreenPos;
+			onShownAction();
 		}
 		// The fade overlay is used only with the light theme; onHide skips it under the same test,
 		// so the two stay paired.

@@ -101,9 +101,9 @@ public class UIDNextLevel : UIDialog
         }
         else 
         {
-            // An instant show only snaps into place; onShownAction is not called, so the
-            // auto-close timer never starts on this path.
+            // An instant show snaps into place and ends as the slide would, through onShownAction.
             this.localPosition = onScreenPos;
+            onShownAction();
         }
     }
 

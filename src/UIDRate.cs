@@ -182,8 +182,8 @@ public class UIDRate : UIDialog
 		
 		float delay = 0.4f;
 
-		// Moving is set above even for an instant show, and no tween then clears it; onHide
-		// refuses while Moving is true.
+		// Moving is set above even for an instant show; with no tween to clear it, that path calls
+		// onShownAction itself, since onHide refuses while Moving is true.
 		if (!instant)
 		{
 			Moving = true;
@@ -192,6 +192,7 @@ public class UIDRate : UIDialog
 		else
 		{
 			localPosition = onScreenPos;	
+			onShownAction();
 		}
 		
 	}

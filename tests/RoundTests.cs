@@ -78,4 +78,21 @@ public class RoundTests
 		Assert.Equal(80, play.Score);
 		Assert.Contains("\"+2\"", play.Screen);
 	}
+
+	[Fact]
+	public void DialogsShownInstantlyStillClose()
+	{
+		Play play = new Play();
+		play.StartRound("PLAY");
+		UIDialogsManager.Instance.getDialog(UIDialogsType.LOGIN).show(true);
+		play.Tap("LATER", 2);
+		Assert.DoesNotContain("dialog UIDLogin", play.Screen);
+		UIDialogsManager.Instance.getDialog(UIDialogsType.RATE).show(true);
+		play.Tap("LATER", 2);
+		Assert.DoesNotContain("dialog UIDRate", play.Screen);
+		Assert.Contains("dialog UIDPlayStart", play.Screen);
+		UIDialogsManager.Instance.getDialog(UIDialogsType.NEXTLEVEL).show(true);
+		play.Run("wait 3");
+		Assert.DoesNotContain("dialog UIDNextLevel", play.Screen);
+	}
 }
