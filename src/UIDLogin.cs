@@ -66,7 +66,7 @@ public class UIDLogin : UIDialog
 
 		addChild(fbButton);
 			
-		UITextInstance facebookLogin = uiTextPauseMenu.addTextInstance(LanguageManager.getText("CONNECT"), 0, 0, dialogDepth - 3);
+		UITextInstance facebookLogin = uiTextPauseMenu.addTextInstance(LanguageManager.getText("CONNECT"), 0, 0, dialogDepth - 5);
 		loc_texts.Add("CONNECT", facebookLogin);
 		facebookLogin.parentUIObject = fbButton;
 		facebookLogin.color = Color.white;

@@ -206,9 +206,8 @@ public class UIDMainMenu : UIDialog
 		buttonLogin.pixelsFromBottom((int)(buttonLogin.height * 0.1f));
 		addChild(buttonLogin);
 		
-		// The label is placed at zIndex-2, behind the button at dialogDepth-4 (zIndex-7), because
-		// it uses the uiTextButton toolkit instead of uiText63.
-		loginButtonText = UIManager.Instance.uiTextButton.addTextInstance(LanguageManager.getText("CONNECT"), 0, 0, (int)zIndex - 2);
+		// The label sits one step in front of the button at dialogDepth-4, as the other labels do.
+		loginButtonText = UIManager.Instance.uiTextButton.addTextInstance(LanguageManager.getText("CONNECT"), 0, 0, dialogDepth - 5);
 		loc_texts.Add("CONNECT", loginButtonText);
 		loginButtonText.parentUIObject = buttonLogin;
 		loginButtonText.color = Color.white;

@@ -152,9 +152,7 @@ public class UIDSettings : UIDialog
 		addChild(buttonLogout);
 
 
-		// This label uses zIndex - 2, one layer below its button instead of past it like the other
-		// labels.
-		logoutButtonText = UIManager.Instance.uiTextButton.addTextInstance( LanguageManager.getText("LOGOUT"), 0, 0, (int)this.zIndex - 2);
+		logoutButtonText = UIManager.Instance.uiTextButton.addTextInstance( LanguageManager.getText("LOGOUT"), 0, 0, layer - 1);
 		loc_texts.Add("LOGOUT", logoutButtonText);
 		logoutButtonText.parentUIObject = buttonLogout;
 		logoutButtonText.color = Color.white;
