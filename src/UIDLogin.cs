@@ -66,7 +66,7 @@ public class UIDLogin : UIDialog
 
 		addChild(fbButton);
 			
-		UITextInstance facebookLogin = uiTextPauseMenu.addTextInstance(LanguageManager.getText("CONNECT"), 0, 0, dialogDepth - 3);
+		UITextInstance facebookLogin = uiTextPauseMenu.addTextInstance(LanguageManager.getText("CONNECT"), 0, 0, dialogDepth - 5);
 		loc_texts.Add("CONNECT", facebookLogin);
 		facebookLogin.parentUIObject = fbButton;
 		facebookLogin.color = Color.white;
@@ -170,6 +170,7 @@ public class UIDLogin : UIDialog
 			
 		} else {
 			localPosition = onScreenPos;
+			onShownAction();
 		}
 		// The fade overlay is used only with the light theme; onHide skips it under the same test,
 		// so the two stay paired.
