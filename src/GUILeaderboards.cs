@@ -83,6 +83,8 @@ public class GUILeaderboards : MonoBehaviour
                 UIDialogsManager.Instance.ExternalModalDialogShown = true;
             }
             if (!value) {
+                // A closed picker is left, so the next shown board loads.
+                lbSelectMode = false;
                 userLoadImageStarted = false;
                 leaderboardMessage = LanguageManager.getText("LOAD") + "...";
                 UIDialogsManager.Instance.ExternalModalDialogShown = false;
@@ -222,6 +224,7 @@ public class GUILeaderboards : MonoBehaviour
 		if (Input.GetKeyUp(KeyCode.Escape))
 		{
 			ShowLeaderboard = false;
+			return;
 		}else if (Input.touchCount != 1) {
 			selected = -1;
 			if (scrollActive) {

@@ -91,12 +91,18 @@ public class SignInTests
 	}
 
 	[Fact]
-	public void LeaderboardPagesAndFiltersTheServersScores()
+	public void LeaderboardPagesAndFiltersTheServersScoresAfterThePickerIsClosed()
 	{
 		ParseClient.Reset();
 		for (int i = 0; i < 30; i++)
 			Score("9" + i, "Time", 100 + i, i < 10 ? 1 : 20);
 		Play play = SignedIn("1001", null, "90");
+		// the board picker closed unused (back, X) leaves no trace on the next board
+		play.Tap("SCORES");
+		play.Run("back", "wait 1");
+		Assert.DoesNotContain("Exception", play.Log.ToString());
+		play.Tap("SCORES");
+		play.Tap("X");
 		play.StartRound();
 		play.Drag(play.Set(3, 2, ItemType.Blue), play.Set(3, 3, ItemType.Blue));
 		play.Run("wait 65");
