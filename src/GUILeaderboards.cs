@@ -524,6 +524,7 @@ public class GUILeaderboards : MonoBehaviour
 		touchTopOffset += scrollPosition.y;
 		touchTopOffset -= windowMargin.y;
 		touchTopOffset -= listMargin.y;
+		touchTopOffset -= listMarginTop;
 		
         int row = (int)(touchTopOffset / rowSize.y);
         row = Mathf.Min(row, numRows);
@@ -565,7 +566,7 @@ public class GUILeaderboards : MonoBehaviour
     }
 
     IEnumerator UserImageLoad() {
-		if (!string.IsNullOrEmpty (ParseManager.UserId) && aUserImage!=null) {
+		if (!string.IsNullOrEmpty (ParseManager.UserId) && aUserImage==null) {
 			WWW textFb = new WWW ("https://graph.facebook.com/" + ParseManager.UserId + "/picture?type=square");
 			Texture2D textFb2 = new Texture2D(64*cHD, 64*cHD, TextureFormat.RGB24, false);
 			yield return textFb;
@@ -663,6 +664,9 @@ public class GUILeaderboards : MonoBehaviour
     }
 
     IEnumerator StartUserImagesLoad() {
+        // A loader still waiting on a download would see the raised flag and step on over a changed
+        // list, so it stops here; the new one picks up the pictures not yet loaded.
+        StopCoroutine("UserImagesLoad");
         userLoadImageStarted = true;
         // The flag is raised before the delay, so a clear that happens during the wait still stops
         // the new loader.
