@@ -37,6 +37,8 @@ public class UIDPanelBottom : UIDialog
         private float _barOriginalHeight;
         private bool _running = false;
         private bool hidden = false;
+        // the charge coroutine running or waiting to start, which stopChargedAni stops
+        private IEnumerator chargeRoutine = null;
 		
 		public string SuperHitImgId
 		{
@@ -120,6 +122,7 @@ public class UIDPanelBottom : UIDialog
 		/// </summary>
 		public bool clear()
 		{
+            stopChargedAni();
             if (superHitImg != null)
             {
                 parentDialog.removeChild(superHitImg);
@@ -254,7 +257,7 @@ public class UIDPanelBottom : UIDialog
 
 			updateCount();
             stopChargedAni();
-            UI.instance.StartCoroutine(chargeAnimateStart());            
+            UI.instance.StartCoroutine(chargeRoutine = chargeAnimateStart());            
 
         }
 
@@ -265,6 +268,7 @@ public class UIDPanelBottom : UIDialog
         private IEnumerator chargeAnimateStart()
         {
             yield return null;
+			chargeRoutine = null;
 			chargeAnimateStartAction();
             yield return null;
         }
@@ -299,7 +303,7 @@ public class UIDPanelBottom : UIDialog
             superHitImgReady.HiddenClipped = true;
             
 			if (!GameManager.Instance.MovesMode)
-				UI.instance.StartCoroutine(chargeAnimate());
+				UI.instance.StartCoroutine(chargeRoutine = chargeAnimate());
 			else 
 				updateProgress(0);
 		}
@@ -410,9 +414,10 @@ public class UIDPanelBottom : UIDialog
                 chargeAni = null;
             }
 			
-			// A fresh iterator is passed here, not the running one, so a pending
-			// chargeAnimateStart is not stopped by this call.
-			UI.instance.StopCoroutine(chargeAnimateStart());
+			// A pending chargeAnimateStart or a running chargeAnimate is stopped here.
+			if (chargeRoutine != null)
+				UI.instance.StopCoroutine(chargeRoutine);
+			chargeRoutine = null;
             _running = false;
         }
 
@@ -422,8 +427,9 @@ public class UIDPanelBottom : UIDialog
             {
                 if (!Inserted)
                     return true;
-                // Charged means both the fill animation and the ready flash have ended.
-                return (!chargeAnimationOn && chargeAni == null);
+                // Charged means no charge is pending and both the fill animation and the ready
+                // flash have ended.
+                return (!chargeAnimationOn && chargeAni == null && chargeRoutine == null);
             }
         }
 

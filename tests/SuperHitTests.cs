@@ -27,6 +27,20 @@ public class SuperHitTests
 	}
 
 	[Fact]
+	public void ARestartedRoundChargesAHitAtItsOwnPace()
+	{
+		Play play = new Play();
+		play.StartRound();
+		play.Run("wait 3", "back", "wait 1");
+		play.Tap("RESTART", 0.1f);
+		// the 12 s charge goes on from what the round saved, one charge at a time
+		play.Run("wait 7");
+		Assert.DoesNotContain("super01ready.png", play.Screen);
+		play.Run("wait 2");
+		Assert.Contains("super01ready.png", play.Screen);
+	}
+
+	[Fact]
 	public void SlotHitsClearTheirShapeAroundTheTappedPiece()
 	{
 		Play play = new Play();
