@@ -186,9 +186,8 @@ public class UIManager : MonoBehaviour {
 	// escape operations when android back key pressed
 	void Update ()
 	{
-		// GetKey is true on every frame the key is held, so this runs repeatedly while Escape is
-		// down.
-		if (Input.GetMouseButtonUp(1) || (Application.platform == RuntimePlatform.Android && Input.GetKey(KeyCode.Escape))) {
+		// GetKeyDown is true only on the frame Escape goes down, so holding it acts once.
+		if (Input.GetMouseButtonUp(1) || (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape))) {
 			if (!UIDialogsManager.Instance.returnPress()
 			    && gameMode
 			    && !ChangingMode

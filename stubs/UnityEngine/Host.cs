@@ -305,7 +305,8 @@ namespace UnityEngine
 		public static Touch[] touches => touching ? new[] { touch } : new Touch[0];
 		public static Touch GetTouch(int index) => touches[index];
 		public static bool GetMouseButtonUp(int button) => button == 0 && touching && touch.phase == TouchPhase.Ended;
-		public static bool GetKey(KeyCode key) => key == KeyCode.Escape && escHeld;
+		// a press holds the key for one frame, the frame it goes down
+		public static bool GetKeyDown(KeyCode key) => key == KeyCode.Escape && escHeld;
 		public static bool GetKeyUp(KeyCode key) => key == KeyCode.Escape && escUp;
 	}
 
