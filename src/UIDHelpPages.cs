@@ -700,6 +700,7 @@ public class UIDHelpPages:UIDialog
 		{
             ScrollPage = 0;
         }	
+		prevScrollPosition = Mathf.Abs(getScrollPagePosition(ScrollPage));
 	}
 	
 	/// <summary>
@@ -712,6 +713,7 @@ public class UIDHelpPages:UIDialog
 		{
 			scrollToPage (num);
 			ScrollPage = num;
+			prevScrollPosition = Mathf.Abs(getScrollPagePosition(ScrollPage));
 		}
 	}
 	
@@ -731,6 +733,7 @@ public class UIDHelpPages:UIDialog
             ScrollPage = MaxScrollPage;
             scrollToPage (ScrollPage);
         }
+		prevScrollPosition = Mathf.Abs(getScrollPagePosition(ScrollPage));
 	}
 
 

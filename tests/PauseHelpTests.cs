@@ -30,6 +30,9 @@ public class PauseHelpTests
 		Assert.Contains("(1 of 11)", play.Screen);
 		play.Tap("help_arrow.png");
 		Assert.Contains("(2 of 11)", play.Screen);
+		// a slight drag settles back on the page the arrow turned to
+		play.Run("drag 400 500 440 500", "wait 1");
+		Assert.Contains("(2 of 11)", play.Screen);
 		play.Run("drag 500 500 400 500 300 500 200 500", "wait 1");
 		Assert.Contains("(3 of 11)", play.Screen);
 		play.Tap("MENU");
