@@ -186,9 +186,10 @@ public class UIDPanelTop : UIDialog
 	
 	public override void updateLayout()
 	{
-		// A relayout during a slide stops the tween so it cannot overwrite the position set below.
+		// A relayout during a slide finishes the tween, with its end callback, so it cannot
+		// overwrite the position set below.
 		if (Moving && aniGameMode != null && aniGameMode.running) {
-			aniGameMode.stop();
+			aniGameMode.stop(true, true);
 		}
 		
 		// The bar fills the screen height left over above the board and ad strip, split evenly
@@ -282,7 +283,7 @@ public class UIDPanelTop : UIDialog
 	private void stopAni(ref UIAnimation ani)
 	{
 		if (ani != null) {
-			ani.stop();
+			ani.stop(true, true);
 			ani = null;
 		}
 	}
