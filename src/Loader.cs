@@ -218,10 +218,10 @@ public class Loader : MonoBehaviour
         // On Android, resolves the app files directory through the Java activity, replacing
         // persistentDataPath.
         if (Application.platform == RuntimePlatform.Android) {
-        using (AndroidJavaClass jc_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
-        using (AndroidJavaObject jo_activity = jc_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
-        using (AndroidJavaObject jo_filesDir = jo_activity.Call<AndroidJavaObject>("getFilesDir"))
-        path = jo_filesDir.Call<string>("getCanonicalPath");
+            using (AndroidJavaClass jc_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject jo_activity = jc_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaObject jo_filesDir = jo_activity.Call<AndroidJavaObject>("getFilesDir"))
+            path = jo_filesDir.Call<string>("getCanonicalPath");
         }
         fullFileNameFlag = Path.Combine(path, "upd");
         themesShownFlag = Path.Combine(path, "thm");

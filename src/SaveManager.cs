@@ -50,12 +50,12 @@ public class SaveManager : ScriptableObject
 		workingFolder = Application.persistentDataPath;
 		// get android path from unity api
 		if (Application.platform == RuntimePlatform.Android) {
-        using (AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
-        using (AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
-        using (AndroidJavaObject filesDir = currentActivity.Call<AndroidJavaObject>("getFilesDir"))
-        // On Android, overwrites the persistentDataPath value above with the activity's canonical
-        // files directory.
-        workingFolder = filesDir.Call<string>("getCanonicalPath");
+            using (AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaObject filesDir = currentActivity.Call<AndroidJavaObject>("getFilesDir"))
+            // On Android, overwrites the persistentDataPath value above with the activity's canonical
+            // files directory.
+            workingFolder = filesDir.Call<string>("getCanonicalPath");
 		}
 
         cryptoOn = true;
