@@ -29,7 +29,7 @@ public class TAd
         /// </summary>
         public void initRanks(int rankData) 
         {
-            Rank = (int)(rankData / 10);
+            Rank = rankData / 10;
             
             isActive = rankData > 0;
             FillRate = rankData - (Rank * 10);

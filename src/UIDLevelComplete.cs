@@ -72,7 +72,7 @@ public class UIDLevelComplete : UIDialog
 	 */	
 	public override void onInitialize()
 	{		
-		UISprite moon = ((UISpriteManager)manager).addSprite ("moon.png", 0, 0, (int)zIndex-2);
+		UISprite moon = manager.addSprite ("moon.png", 0, 0, (int)zIndex-2);
 		Definitions.resizeButton(moon,ButtonBkgType.moon);
 		moon.parentUIObject = this;
 		moon.pixelsFromTop((int)(moon.height*0.2f));
@@ -490,7 +490,7 @@ public class UIDLevelComplete : UIDialog
 			gameBoardPos=GameBoardManager.Instance.gameBoardItems.position;
 			// The board slides left by one dialog width in step with the dialog sliding in, and
 			// onHide moves it back to the captured position.
-			itemsMoveTween=new OTTweenX(GameBoardManager.Instance.gameBoardItems, 0.3f, OTEasing.Linear).TweenAdd(OTTweenX.TweenType.Position, new Vector2((float)-width,0));
+			itemsMoveTween=new OTTweenX(GameBoardManager.Instance.gameBoardItems, 0.3f, OTEasing.Linear).TweenAdd(OTTweenX.TweenType.Position, new Vector2(-width,0));
 		}
 		else
 			localPosition = onScreenPos;

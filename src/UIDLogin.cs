@@ -31,14 +31,14 @@ public class UIDLogin : UIDialog
 		int dialogDepth = (int)zIndex - 2;
 
 		///Facebook
-		UITextInstance playWithFriedsText = uiTextPauseMenu.addTextInstance(LanguageManager.getText("PLAYWITHFRIENDS"), 0, 0, (int)dialogDepth);
+		UITextInstance playWithFriedsText = uiTextPauseMenu.addTextInstance(LanguageManager.getText("PLAYWITHFRIENDS"), 0, 0, dialogDepth);
 		loc_texts.Add("PLAYWITHFRIENDS", playWithFriedsText);
 		playWithFriedsText.parentUIObject = background;
 		playWithFriedsText.color = Definitions.COLORTEXT;
 		playWithFriedsText.pixelsFromTop((int)(playWithFriedsText.height * 2.4f));
 
 		
-		titleConvertText = uiTextPauseMenu.addTextInstance(LanguageManager.getText("ATTENTIONLBUPDATED"), 0, 0, (int)dialogDepth);
+		titleConvertText = uiTextPauseMenu.addTextInstance(LanguageManager.getText("ATTENTIONLBUPDATED"), 0, 0, dialogDepth);
 		loc_texts.Add("ATTENTIONLBUPDATED", titleConvertText);
 		titleConvertText.parentUIObject = background;
 		titleConvertText.color = Definitions.COLORTEXT;
@@ -47,7 +47,7 @@ public class UIDLogin : UIDialog
 		titleConvertText.pixelsFromTop((int)(playWithFriedsText.height * 4.5f));
 		titleConvertText.hidden = true;
 
-		UITextInstance connect = uiTextPauseMenu.addTextInstance(LanguageManager.getText("CONNECTTOFACEBOOK"), 0, 0, (int)dialogDepth);
+		UITextInstance connect = uiTextPauseMenu.addTextInstance(LanguageManager.getText("CONNECTTOFACEBOOK"), 0, 0, dialogDepth);
 		loc_texts.Add("CONNECTTOFACEBOOK", connect);
 		connect.parentUIObject = background;
 		connect.color = Definitions.COLORTEXT;
@@ -92,7 +92,7 @@ public class UIDLogin : UIDialog
 		loc_texts.Add("LATER", closeInfo);
 		closeInfo.parentUIObject = closeButton;
 		closeInfo.color = Definitions.COLORTEXT;
-		closeInfo.pixelsFromCenter((int)(uiTextPauseMenu.LineHeight * 0.0f), (int)(0));
+		closeInfo.pixelsFromCenter((int)(uiTextPauseMenu.LineHeight * 0.0f), 0);
 
 		UIButton loginButton = UIButton.create(manager, "mainBtnW.png", "mainBtnW.png", 0, 0, (int)zIndex - 1);
 		Definitions.resizeButton(loginButton, ButtonBkgType.mainBtn);
@@ -114,7 +114,7 @@ public class UIDLogin : UIDialog
 		loc_texts2.Add("CONNECT", loginInfo);
 		loginInfo.parentUIObject = loginButton;
 		loginInfo.color = Definitions.COLORTEXT;
-		loginInfo.pixelsFromCenter((int)(uiTextPauseMenu.LineHeight * 0.0f), (int)(0));
+		loginInfo.pixelsFromCenter((int)(uiTextPauseMenu.LineHeight * 0.0f), 0);
 
 		modal = true;
 	}

@@ -100,7 +100,7 @@ public class UIDMainMenu : UIDialog
 		playMenuText.color = Color.black;
 		playMenuText.positionCenter();
 
-		int maxButtonsMenu = (int) 6;
+		int maxButtonsMenu = 6;
 		// Spreads the space left after the logo and six button slots of 1.1h each as extra gap per
 		// slot. It is clamped to 0 below so tight screens stack buttons at the plain 1.1h pitch
 		// instead of overlapping.

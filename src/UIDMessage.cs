@@ -41,7 +41,7 @@ public class UIDMessage : UIDialog
 		loc_texts.Add("OK", okButtonText);
 		okButtonText.parentUIObject = okButton;
 		okButtonText.color = Definitions.COLORTEXT;
-		okButtonText.pixelsFromCenter((int)(dialogText.LineHeight * 0.0f), (int)(0));
+		okButtonText.pixelsFromCenter((int)(dialogText.LineHeight * 0.0f), 0);
 
 		cancelButton = UIButton.create(this.manager, "mainBtnW.png", "mainBtnW.png", 0, 0, (int)zIndex - 1);
 		Definitions.resizeButton(cancelButton, ButtonBkgType.mainBtnSm);
@@ -57,7 +57,7 @@ public class UIDMessage : UIDialog
 		loc_texts.Add("CANCEL", cancelButtonText);
 		cancelButtonText.parentUIObject = cancelButton;
 		cancelButtonText.color = Definitions.COLORTEXT;
-		cancelButtonText.pixelsFromCenter((int)(dialogText.LineHeight * 0.0f), (int)(0));
+		cancelButtonText.pixelsFromCenter((int)(dialogText.LineHeight * 0.0f), 0);
 
 		infoTitle = uiTextPauseMenu.addTextInstance("0", 0, 0, (int)zIndex - 3);
 		infoTitle.parentUIObject = background;
@@ -67,7 +67,7 @@ public class UIDMessage : UIDialog
 		infoText = dialogText.addTextInstance("0", 0, 0, (int)zIndex - 3);
 		infoText.parentUIObject = background;
 		infoText.color = Definitions.COLORTEXT;
-		infoText.pixelsFromCenter(-(int)infoText.height * 0, (int)(0));
+		infoText.pixelsFromCenter(-(int)infoText.height * 0, 0);
 	}
 
 	public override void afterFullInitialized() {
@@ -143,7 +143,7 @@ public class UIDMessage : UIDialog
 	public override void updateLayout() {
 		// Moves the box up by the ad height, then recomputes the on- and off-screen points from
 		// the new place. Without that, the slide animations would return it to the old spot.
-		this.pixelsFromCenter(-(int)GameBoardManager.Instance.AdForDialogHeight, 0);
+		this.pixelsFromCenter(-GameBoardManager.Instance.AdForDialogHeight, 0);
 		endUpdates();
 		afterFullInitialized();
 	}

@@ -186,8 +186,8 @@ public class UIDPanelBottom : UIDialog
                         superHitCountText.parentUIObject = superButton;
                         superHitCountText.hidden = false;
                         superHitCountText.pixelsFromBottomRight(
-                            (int)((float)superButton.height*0.15f), 
-                            (int)((float)superButton.width*0.15f)
+                            (int)(superButton.height*0.15f), 
+                            (int)(superButton.width*0.15f)
                             );
                     }
                     else
@@ -202,7 +202,7 @@ public class UIDPanelBottom : UIDialog
 				{
 					superHitImgId = superHit.ImgId;
                     superHitImg.parentUIObject = superButton;
-                    superHitImg.pixelsFromBottom((int)(((float)superButton.height - superHitImg.height)/2.0f));
+                    superHitImg.pixelsFromBottom((int)((superButton.height - superHitImg.height)/2.0f));
 
                     _barOriginalHeight           = superHitImg.height;
 		            _barOriginalUVframe          = superHitImg.uvFrame;
@@ -216,7 +216,7 @@ public class UIDPanelBottom : UIDialog
                     superHitImgReady.parentUIObject = superButton;
                     // Offset by the fill sprite's height so the ready and fill images share one
                     // bottom edge; superHitImg must be non-null here.
-                    superHitImgReady.pixelsFromBottom((int)(((float)superButton.height - superHitImg.height)/2.0f));
+                    superHitImgReady.pixelsFromBottom((int)((superButton.height - superHitImg.height)/2.0f));
                     superHitImgReady.HiddenClipped = true;
                     rturn = true;
                 }
@@ -332,7 +332,7 @@ public class UIDPanelBottom : UIDialog
             tmp.uvDimensions.y *= value;
             superHitImg.uvFrame = tmp;
             superHitImg.setSize(superHitImg.width, value*_barOriginalHeight);
-            superHitImg.pixelsFromBottom((int)(((float)superButton.height - _barOriginalHeight)/2.0f));
+            superHitImg.pixelsFromBottom((int)((superButton.height - _barOriginalHeight)/2.0f));
 		}
 
 		private IEnumerator chargeAnimate()
@@ -403,7 +403,7 @@ public class UIDPanelBottom : UIDialog
 			{
 				superHitImg.uvFrame = _barOriginalUVframe;
                 superHitImg.setSize(superHitImg.width, _barOriginalHeight);
-                superHitImg.pixelsFromBottom((int)(((float)superButton.height - _barOriginalHeight)/2.0f));
+                superHitImg.pixelsFromBottom((int)((superButton.height - _barOriginalHeight)/2.0f));
                 
 				chargeAnimationOn = false;
 			}
@@ -572,7 +572,7 @@ public class UIDPanelBottom : UIDialog
 		float heightBottom = Mathf.Abs( (UI.height - GameBoardManager.HalfBoard*2 - GameBoardManager.Instance.AdHeight) / 2);
 		setSize(width, heightBottom);
 		
-		pixelsFromBottom((int)GameBoardManager.Instance.AdHeight);
+		pixelsFromBottom(GameBoardManager.Instance.AdHeight);
         endUpdates();
         afterFullInitialized();
 		

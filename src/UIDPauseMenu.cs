@@ -64,7 +64,7 @@ public class UIDPauseMenu : UIDialog
 		continueButton.TouchSoundID = "buttonClick";
 		
 		int zin = (int)zIndex - 20;
-		test = uiT.addTextInstance(LanguageManager.getText("UNPAUSE"), 0, 0, (int)zin);
+		test = uiT.addTextInstance(LanguageManager.getText("UNPAUSE"), 0, 0, zin);
 		loc_texts.Add("UNPAUSE", test);
 		test.parentUIObject = continueButton;
 		test.color = Definitions.COLORTEXT;
@@ -78,7 +78,7 @@ public class UIDPauseMenu : UIDialog
 		levelEndButton.pixelsFromCenter( (int)(levelEndButton.height * 0.4f), 0);
 		addChild(levelEndButton);
 		
-		test = uiT.addTextInstance(LanguageManager.getText("EXIT"), 0, 0, (int)zin);
+		test = uiT.addTextInstance(LanguageManager.getText("EXIT"), 0, 0, zin);
 		loc_texts.Add("EXIT", test);
 		test.parentUIObject = levelEndButton;
 		test.color = Definitions.COLORTEXT;
@@ -93,7 +93,7 @@ public class UIDPauseMenu : UIDialog
 		addChild(restartButton);
 		restartButton.TouchSoundID = "buttonClick";
 		
-		test = uiT.addTextInstance(LanguageManager.getText("RESTART"), 0, 0, (int)zin);
+		test = uiT.addTextInstance(LanguageManager.getText("RESTART"), 0, 0, zin);
 		loc_texts.Add("RESTART", test);
 		test.parentUIObject = restartButton;
 		test.color = Definitions.COLORTEXT;
@@ -108,7 +108,7 @@ public class UIDPauseMenu : UIDialog
 		addChild(mapButton);
 		mapButton.TouchSoundID = "buttonClick";
 		
-		test = uiT.addTextInstance(LanguageManager.getText("MENU"), 0, 0, (int)zin);
+		test = uiT.addTextInstance(LanguageManager.getText("MENU"), 0, 0, zin);
 		loc_texts.Add("MENU", test);
 		test.parentUIObject = mapButton;
 		test.color = Definitions.COLORTEXT;
@@ -178,7 +178,7 @@ public class UIDPauseMenu : UIDialog
 	{
 		// Buttons rest 1.2 screen widths to the right when hidden, far enough to be fully off
 		// screen.
-		float shiftPos = ((float)width) * 1.2f;
+		float shiftPos = width * 1.2f;
 		
 		//save _onScreenPos and _outOfScreenPos, on-init they only get set if this dialog is modal
 		onScreenPosContinue = continueButton.localPosition;
