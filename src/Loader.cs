@@ -245,8 +245,7 @@ public class Loader : MonoBehaviour
             {
                 // The first line of the flag file is the saved language id, as written by
                 // saveLanguage; an empty file passes null to setLanguage.
-                string line = sr.ReadLine();
-                language = line;
+                language = sr.ReadLine();
                 sr.Close();
             }
             LanguageManager.Instance.setLanguage(language);
@@ -385,8 +384,7 @@ public class Loader : MonoBehaviour
             yield return null;
         }
 		
-        AsyncOperation async = null;
-        async = Application.LoadLevelAdditiveAsync(1);
+        AsyncOperation async = Application.LoadLevelAdditiveAsync(1);
 		
         // Keeps the dots moving during the load; Update also calls UpdateLoaderText, and the
         // interval check keeps the pace at one step per updateInterval.

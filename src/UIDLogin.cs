@@ -157,15 +157,13 @@ public class UIDLogin : UIDialog
 		// The "leaderboard updated" notice shows only for users flagged as converted.
 		titleConvertText.hidden = (SaveManager.User.Converted ? false : true);
 
-		float animTime = 0.4f;
 		// Reset on every show so a previous "Later" press cannot start a round after a sign-in
 		// press.
 		closeButtonPress = false;
 		if(!instant) {
 			Moving = true;
 
-			UIAnimation ani = null;
-			ani = positionFromTo(0.3f, outOfScreenPos, onScreenPos, Back.easeOut);	
+			UIAnimation ani = positionFromTo(0.3f, outOfScreenPos, onScreenPos, Back.easeOut);	
 			ani.onComplete += () => { onShownAction(); };
 			
 		} else {
@@ -191,8 +189,7 @@ public class UIDLogin : UIDialog
 		if(Moving) return false;
 		Moving = true;
 		
-		UIAnimation ani = null;
-		ani = positionFromTo(0.3f, onScreenPos, outOfScreenPos, Back.easeIn);
+		UIAnimation ani = positionFromTo(0.3f, onScreenPos, outOfScreenPos, Back.easeIn);
 		ani.onComplete += () => { onHideAction(); };
 		
 		if(!UIManager.Instance.DarkTheme) {

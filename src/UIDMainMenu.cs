@@ -316,8 +316,7 @@ public class UIDMainMenu : UIDialog
 			// Flags still hold the previous press, so the menu returns from the side it left by.
 			// They are cleared only at the end of this method.
 			Vector3 newPos = (playPressed || scorePressed) ? outOfScreenPos : outOfScreenPosSettings;
-			UIAnimation ani = null;
-			ani = positionFromTo(0.3f, newPos, onScreenPos, Back.easeOut);	
+			UIAnimation ani = positionFromTo(0.3f, newPos, onScreenPos, Back.easeOut);	
 			ani.onComplete += () => { onShownAction(); };
 		} else {
 			localPosition = onScreenPos;
@@ -378,8 +377,7 @@ public class UIDMainMenu : UIDialog
 
 		Vector3 newPos = (playPressed || scorePressed) ? outOfScreenPos : outOfScreenPosSettings;
 		
-		UIAnimation ani = null;
-		ani = positionFromTo(0.2f, onScreenPos, newPos, Back.easeIn);
+		UIAnimation ani = positionFromTo(0.2f, onScreenPos, newPos, Back.easeIn);
 		ani.onComplete += () => { onHideAction(); };
 		return false;
 	}

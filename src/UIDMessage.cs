@@ -115,16 +115,14 @@ public class UIDMessage : UIDialog
 		updateData(UIDialogsManager.Instance.MessageText, UIDialogsManager.Instance.MessageTitle, UIDialogsManager.Instance.MessageOKButton, UIDialogsManager.Instance.MessageOKMode);
 		Moving = true;
 		UIDialogsManager.Instance.showDialog(UIDialogsType.FADE);
-		UIAnimation ani = null;
-		ani = positionFromTo(0.3f, outOfScreenPos, onScreenPos, Easing.Back.easeOut);	
+		UIAnimation ani = positionFromTo(0.3f, outOfScreenPos, onScreenPos, Easing.Back.easeOut);	
 		ani.onComplete += () => { onShownAction(); };
 	}
 
 	public override bool onHide() {
 		UIDialogsManager.Instance.hideDialog(UIDialogsType.FADE);
 		Moving = true;
-		UIAnimation ani = null;
-		ani = positionFromTo(0.3f, onScreenPos, outOfScreenPos, Easing.Back.easeIn);
+		UIAnimation ani = positionFromTo(0.3f, onScreenPos, outOfScreenPos, Easing.Back.easeIn);
 		ani.onComplete += () => { onHideAction(); };
 		return false;
 	}

@@ -180,8 +180,6 @@ public class UIDRate : UIDialog
 		playButtonPress = false;	
 		playZENButtonPress = false;
 		
-		float delay = 0.4f;
-
 		// Moving is set above even for an instant show; with no tween to clear it, that path calls
 		// onShownAction itself, since onHide refuses while Moving is true.
 		if (!instant)

@@ -93,8 +93,6 @@ public class UIDialog : UIAbstractTouchableContainer
 		beginUpdates();
 		zIndex = layer;
 		
-		UIToolkit tkm = solidBkg ? bkgManager : manager;
-		
 		setSize( width, height );
 		
 		onInitialize();

@@ -95,8 +95,6 @@ public class UIDialogsManager {
 		dialogs.Add(UIDialogsType.LEVELCOMPLETE, dlg);
 		dlg.afterFullInitialized();
 
-		UIDLevelComplete levelComplete = (UIDLevelComplete)dlg;
-
 		dlg =  new UIDMainMenu(UIManager.Instance.uiToolkit, UIManager.Instance.bkgToolkit);
 		dlg.Initialize(UI.width, UI.height, depth-8);
 		dlg.positionCenter();
@@ -189,7 +187,6 @@ public class UIDialogsManager {
 
 
 		// bottom top panels
-		int halfboard = GameBoardManager.HalfBoard;
 		int widthPanel = UI.width;
 		// Each panel gets half of the height left after the board and the ad strip. For example,
 		// (1920 - 2*720 - 100) / 2 = 190. Integer division truncates, and Abs keeps the result
