@@ -42,7 +42,7 @@ public class ChainItems
 	//	Sounds
 	private TSound chainDropClosed;
 	private TSound[] chainDrops = new TSound[3];
-	private TSound[] chainAddSound = new TSound[5];
+	private TSound[] chainAddSound = new TSound[(int)ItemType.MaxItemType];
 
 	private OTSprite rays;
 	private OTSprite figures;

@@ -56,10 +56,10 @@ public class TAd
     };
 
     /// <summary>
-    /// Sized by maxLocation, whose value 4 is fixed before this array is created.
+    /// Sized by maxLocation, whose value (the placement count, 4) is fixed before this array is created.
     /// </summary>
     private TRankData[] ranksData = new TRankData[TAd.maxLocation];
-    public static int maxLocation = 4;
+    public static int maxLocation = (int)TAdLocation.MaxAdLocationType;
     public int MaxShowCount = -1;
 
     public TAdType Type {
