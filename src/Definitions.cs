@@ -47,7 +47,7 @@ public static class Definitions
 	}
 	
 	public static bool saveTextFile (string fileName, string fileContents, bool encrypt=false) {			
-		bool failed=true;
+		bool saved=true;
 		string datapath = Path.Combine(Application.persistentDataPath,fileName+".txt");
 		
 		try{
@@ -66,11 +66,11 @@ public static class Definitions
 			Debug.LogError("saveTextFile: "+param["Exception"]);
 			
 			
-			failed= false;
+			saved= false;
 		}
 
 		System.GC.Collect ();
-		return failed;
+		return saved;
 	}	
 	public static string loadTextFile (string fileName,string assetName) {
 		string textFileContent=string.Empty;

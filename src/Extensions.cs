@@ -61,7 +61,7 @@ public static class Extensions
 		return dataRetrieved;
 	}
 	
-	public static bool GetFloatValue (this IDictionary dictionaryData, string key, ref float valueInt)
+	public static bool GetFloatValue (this IDictionary dictionaryData, string key, ref float valueFloat)
 	{
 		float temp = 0;
 		bool dataRetrieved = false;
@@ -69,7 +69,7 @@ public static class Extensions
 		// locale.
 		if ( dictionaryData.Contains(key) && float.TryParse(dictionaryData[key].ToString(), out temp) )
 		{	
-			valueInt = temp;
+			valueFloat = temp;
 			dataRetrieved = true;
 		}
 		return dataRetrieved;

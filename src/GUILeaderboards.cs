@@ -492,29 +492,29 @@ public class GUILeaderboards : MonoBehaviour
     }
     
 	private void addLBRow(Rect rBtn, int row, Texture2D image, string name, string score, bool selfScore = false) {
-		// GUIStyle is a class, so rpw, rpw2 and rpw3 all refer to the one rowSelectedStyle object.
-		// Each block must set font size and alignment just before its own Label, because the next
-		// block overwrites them.
-		GUIStyle rpw = rowSelectedStyle;
-        rpw.fontSize = 30 * cHD;
-        rpw.alignment = TextAnchor.MiddleCenter;
-        rpw.normal.textColor = Color.black;
+		// GUIStyle is a class, so rankStyle, nameStyle and scoreStyle all refer to the one
+		// rowSelectedStyle object. Each block must set font size and alignment just before its own
+		// Label, because the next block overwrites them.
+		GUIStyle rankStyle = rowSelectedStyle;
+        rankStyle.fontSize = 30 * cHD;
+        rankStyle.alignment = TextAnchor.MiddleCenter;
+        rankStyle.normal.textColor = Color.black;
         // The own-score row shifts its image and text right by one image width to fit a longer
         // rank.
         float keepPos = selfScore ? imgSize.y : 0;
-        GUI.Label(new Rect(rBtn.position.x, rBtn.position.y, imgSize.x + keepPos, imgSize.y), row.ToString(), rpw);		
+        GUI.Label(new Rect(rBtn.position.x, rBtn.position.y, imgSize.x + keepPos, imgSize.y), row.ToString(), rankStyle);		
 		GUI.DrawTexture(new Rect(rBtn.position.x+imgSize.y+keepPos, rBtn.position.y, imgSize.y, imgSize.y), image, ScaleMode.ScaleToFit);
-		GUIStyle rpw2 = rowSelectedStyle;
-        rpw2.fontSize = 30 * cHD;
-        rpw2.alignment = TextAnchor.UpperLeft;
-        rpw2.normal.textColor = Color.black;
-        GUI.Label(new Rect(rBtn.position.x+2*imgSize.y+keepPos+rowSizeDelta.x, rBtn.position.y, rowSize.x, rowSize.y), name, rpw2);
+		GUIStyle nameStyle = rowSelectedStyle;
+        nameStyle.fontSize = 30 * cHD;
+        nameStyle.alignment = TextAnchor.UpperLeft;
+        nameStyle.normal.textColor = Color.black;
+        GUI.Label(new Rect(rBtn.position.x+2*imgSize.y+keepPos+rowSizeDelta.x, rBtn.position.y, rowSize.x, rowSize.y), name, nameStyle);
 
-		GUIStyle rpw3 = rowSelectedStyle;
-        rpw3.fontSize = 25 * cHD;
-        rpw3.alignment = TextAnchor.LowerLeft;
-        rpw3.normal.textColor = Color.black;
-        GUI.Label(new Rect(rBtn.position.x+2*imgSize.y+keepPos+rowSizeDelta.x, rBtn.position.y, rowSize.x, imgSize.y), score, rpw3);
+		GUIStyle scoreStyle = rowSelectedStyle;
+        scoreStyle.fontSize = 25 * cHD;
+        scoreStyle.alignment = TextAnchor.LowerLeft;
+        scoreStyle.normal.textColor = Color.black;
+        GUI.Label(new Rect(rBtn.position.x+2*imgSize.y+keepPos+rowSizeDelta.x, rBtn.position.y, rowSize.x, imgSize.y), score, scoreStyle);
 	}
 
 	private int TouchToRowIndex(Vector2 touchPos) {

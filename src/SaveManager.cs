@@ -92,12 +92,12 @@ public class SaveManager : ScriptableObject
 	// loading after cloud login. cloud user id is available.
 	public bool LoadCloudUserData() {
 
-		string fireUserId = ParseManager.UserId;
+		string cloudUserId = ParseManager.UserId;
 		// Without a cloud user id nothing is synced and false is returned.
-		if (!string.IsNullOrEmpty(fireUserId)) {
-			if (userData.checkUserId(fireUserId)) {
+		if (!string.IsNullOrEmpty(cloudUserId)) {
+			if (userData.checkUserId(cloudUserId)) {
 				userData.SyncCloud();
-			} else NewUserLogin(fireUserId);
+			} else NewUserLogin(cloudUserId);
 			
 			return true;
 		}

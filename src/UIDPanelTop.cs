@@ -194,8 +194,8 @@ public class UIDPanelTop : UIDialog
 		
 		// The bar fills the screen height left over above the board and ad strip, split evenly
 		// between top and bottom; Abs keeps the size positive if board plus ad exceed the screen.
-		float height2 = Mathf.Abs((UI.height - (GameBoardManager.HalfBoard*2) - GameBoardManager.Instance.AdHeight)/2);
-		setSize(width, height2);
+		float heightPanel = Mathf.Abs((UI.height - (GameBoardManager.HalfBoard*2) - GameBoardManager.Instance.AdHeight)/2);
+		setSize(width, heightPanel);
 		endUpdates();
 
 		pixelsFromTop(0);
@@ -241,7 +241,7 @@ public class UIDPanelTop : UIDialog
 		{
 			if (!GameManager.Instance.ZenMode) {
 				// Progress is clamped to 0..1, so overshoot never widens the bar past its track.
-				float value2 = Mathf.Clamp01(value);
+				float progress = Mathf.Clamp01(value);
 				
 				//clone otherwise original is gone
 				UIUVRect localUV = _barOriginalUVframe;
@@ -249,18 +249,18 @@ public class UIDPanelTop : UIDialog
 				// Cropping the UV width by the same factor as the sprite width shows the left part
 				// of the texture instead of squashing it; at 0.5 half the UVs are drawn at half
 				// width.
-				localUV.uvDimensions.x = localUV.uvDimensions.x * value2;
+				localUV.uvDimensions.x = localUV.uvDimensions.x * progress;
 				
 				progressBar.uvFrame = localUV;
 				progressBar.parentUIObject = progressBkg;
-				progressBar.setSize(value2 * _barOriginalWidth, progressBar.height);
+				progressBar.setSize(progress * _barOriginalWidth, progressBar.height);
 				// Shifting left by half the lost width keeps the left edge fixed, e.g. width 200
 				// at 0.5 gives width 100 moved 50 left of center.
-				progressBar.pixelsFromCenter(0, -(int)((1.0f - value2) * _barOriginalWidth / 2));
+				progressBar.pixelsFromCenter(0, -(int)((1.0f - progress) * _barOriginalWidth / 2));
 				
 				progressPin.parentUIObject = progressBkg;
 				// The pin is centered on the bar's right end by subtracting half its own width.
-				progressPin.pixelsFromLeft((int)(value2 * _barOriginalWidth - (progressPin.width/2)) );
+				progressPin.pixelsFromLeft((int)(progress * _barOriginalWidth - (progressPin.width/2)) );
 				levelText.text = LanguageManager.getText("LEVEL") + "\n " + GameManager.Instance.Level.ToString();
 			}
 		}
