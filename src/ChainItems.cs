@@ -124,7 +124,7 @@ public class ChainItems
 						return false;
 		Item item = this.selectItem (x, y);
 		if (item != null && item.selected) {
-			this.updateContainsEnemyWeapon (item, false);
+			this.joinChain (item, false);
 			this.chainItems.Add (item);
 			// Board items are disabled once, when the first item joins the chain; clearChain
 			// enables them again.
@@ -158,10 +158,10 @@ public class ChainItems
 		});
 	}
 	
-	private void updateContainsEnemyWeapon(Item item,bool firsItem){
+	private void joinChain(Item item,bool firstItem){
 		// Only a first item, or any item while the chain is empty, restarts line colour and order;
 		// every non-null item is then added to the chain.
-		if (!firsItem && chainItems.Count>0) {
+		if (!firstItem && chainItems.Count>0) {
 
 		}else{
 			this.startChains(item);	
@@ -485,7 +485,7 @@ public class ChainItems
 		this.arrowLine.clearPoints(index,false);
 		List<Item> itemsToRemove = new List<Item> ();
 		for (int i = 0; i < index; i++) {
-			updateContainsEnemyWeapon(this.chainItems[i],i==0);
+			joinChain(this.chainItems[i],i==0);
 		}
 		for (int i = index; i < this.chainItems.Count; i++) {
 			if(i>index || unselectFirst)

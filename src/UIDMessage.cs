@@ -31,7 +31,7 @@ public class UIDMessage : UIDialog
 		okButton = UIButton.create(this.manager, "mainBtnW.png", "mainBtnW.png", 0, 0, (int)zIndex - 1);
 		Definitions.resizeButton(okButton, ButtonBkgType.mainBtnSm);
 
-		okButton.onTouchUp += onBuyButton;
+		okButton.onTouchUp += onOKButton;
 		okButton.parentUIObject = this;
 		okButton.pixelsFromBottom((int)(okButton.height * 0.9f));
 
@@ -76,7 +76,7 @@ public class UIDMessage : UIDialog
 		outOfScreenPos = new Vector3(localPosition.x + UI.width / 2, localPosition.y, localPosition.z);
 	}
 	
-	private void onBuyButton(UIButton sender) {
+	private void onOKButton(UIButton sender) {
 		// Read only after the slide-out, so the OK callback runs once the box is off screen.
 		okPressed = true;
 		hide(false);
