@@ -12,7 +12,7 @@ public class UIDPauseMenu : UIDialog
 	private UIButton continueButton;
 	private UIButton levelEndButton;
 	private UIButton restartButton;
-	private UIButton mapButton;
+	private UIButton menuButton;
 
 	//sliding animation, tween board items to left
 	private OTTweenX itemsMoveTween;
@@ -24,7 +24,7 @@ public class UIDPauseMenu : UIDialog
 
 	//button press
 	private bool restartButtonPress = false;
-	private bool mapButtonPress = false;
+	private bool menuButtonPress = false;
 	
 	//button hidden positions
 	private Vector3 onScreenPosContinue = new Vector3(0, 0, 0);
@@ -33,8 +33,8 @@ public class UIDPauseMenu : UIDialog
 	private Vector3 outOfScreenPoslevelEnd = new Vector3(0, 0, 0);
 	private Vector3 onScreenPosrestart = new Vector3(0, 0, 0);
 	private Vector3 outOfScreenPosrestart = new Vector3(0, 0, 0);
-	private Vector3 onScreenPosMap = new Vector3(0, 0, 0);
-	private Vector3 outOfScreenPosMap = new Vector3(0, 0, 0);
+	private Vector3 onScreenPosMenu = new Vector3(0, 0, 0);
+	private Vector3 outOfScreenPosMenu = new Vector3(0, 0, 0);
 	
 	//setup
 	public UIDPauseMenu(UIToolkit pManager, UIToolkit pBkgManager) : base(pManager, pBkgManager) { }
@@ -52,7 +52,7 @@ public class UIDPauseMenu : UIDialog
 	public override void onInitialize() 
 	{
 		UIText uiT = UIManager.Instance.createUIText(UIManager.FontSize.MEDIUM, UIManager.Instance.UIDPauseMenuFntToolkit, "fntNotoSansCJKSCRegular");
-		UITextInstance test;
+		UITextInstance buttonText;
 		
 		//continue
 		continueButton = UIButton.create(manager, "mainBtn.png", "mainBtn.png", 0, 0, (int)zIndex - 1);
@@ -64,11 +64,11 @@ public class UIDPauseMenu : UIDialog
 		continueButton.TouchSoundID = "buttonClick";
 		
 		int zin = (int)zIndex - 20;
-		test = uiT.addTextInstance(LanguageManager.getText("UNPAUSE"), 0, 0, zin);
-		loc_texts.Add("UNPAUSE", test);
-		test.parentUIObject = continueButton;
-		test.color = Definitions.COLORTEXT;
-		test.positionCenter();
+		buttonText = uiT.addTextInstance(LanguageManager.getText("UNPAUSE"), 0, 0, zin);
+		loc_texts.Add("UNPAUSE", buttonText);
+		buttonText.parentUIObject = continueButton;
+		buttonText.color = Definitions.COLORTEXT;
+		buttonText.positionCenter();
 		
 		//level end
 		levelEndButton = UIButton.create(manager, "mainBtn.png", "mainBtn.png", 0, 0, (int)zIndex - 1);
@@ -78,11 +78,11 @@ public class UIDPauseMenu : UIDialog
 		levelEndButton.pixelsFromCenter( (int)(levelEndButton.height * 0.4f), 0);
 		addChild(levelEndButton);
 		
-		test = uiT.addTextInstance(LanguageManager.getText("EXIT"), 0, 0, zin);
-		loc_texts.Add("EXIT", test);
-		test.parentUIObject = levelEndButton;
-		test.color = Definitions.COLORTEXT;
-		test.pixelsFromCenter((int)(uiT.LineHeight * 0.15f), 0);
+		buttonText = uiT.addTextInstance(LanguageManager.getText("EXIT"), 0, 0, zin);
+		loc_texts.Add("EXIT", buttonText);
+		buttonText.parentUIObject = levelEndButton;
+		buttonText.color = Definitions.COLORTEXT;
+		buttonText.pixelsFromCenter((int)(uiT.LineHeight * 0.15f), 0);
 		
 		//restart
 		restartButton = UIButton.create(manager, "mainBtn.png", "mainBtn.png", 0, 0, (int)zIndex - 1);
@@ -93,33 +93,33 @@ public class UIDPauseMenu : UIDialog
 		addChild(restartButton);
 		restartButton.TouchSoundID = "buttonClick";
 		
-		test = uiT.addTextInstance(LanguageManager.getText("RESTART"), 0, 0, zin);
-		loc_texts.Add("RESTART", test);
-		test.parentUIObject = restartButton;
-		test.color = Definitions.COLORTEXT;
-		test.positionCenter();
+		buttonText = uiT.addTextInstance(LanguageManager.getText("RESTART"), 0, 0, zin);
+		loc_texts.Add("RESTART", buttonText);
+		buttonText.parentUIObject = restartButton;
+		buttonText.color = Definitions.COLORTEXT;
+		buttonText.positionCenter();
 		
-		//map
-		mapButton = UIButton.create(manager, "mainBtn.png", "mainBtn.png", 0, 0, (int)zIndex - 1);
-		Definitions.resizeButton(mapButton, ButtonBkgType.mainBtn);
-		mapButton.onTouchUp += onMapButton;
-		mapButton.parentUIObject = this;
-		mapButton.pixelsFromCenter( (int)(mapButton.height * 3.0f), 0);
-		addChild(mapButton);
-		mapButton.TouchSoundID = "buttonClick";
+		//menu
+		menuButton = UIButton.create(manager, "mainBtn.png", "mainBtn.png", 0, 0, (int)zIndex - 1);
+		Definitions.resizeButton(menuButton, ButtonBkgType.mainBtn);
+		menuButton.onTouchUp += onMenuButton;
+		menuButton.parentUIObject = this;
+		menuButton.pixelsFromCenter( (int)(menuButton.height * 3.0f), 0);
+		addChild(menuButton);
+		menuButton.TouchSoundID = "buttonClick";
 		
-		test = uiT.addTextInstance(LanguageManager.getText("MENU"), 0, 0, zin);
-		loc_texts.Add("MENU", test);
-		test.parentUIObject = mapButton;
-		test.color = Definitions.COLORTEXT;
-		test.positionCenter();
+		buttonText = uiT.addTextInstance(LanguageManager.getText("MENU"), 0, 0, zin);
+		loc_texts.Add("MENU", buttonText);
+		buttonText.parentUIObject = menuButton;
+		buttonText.color = Definitions.COLORTEXT;
+		buttonText.positionCenter();
 		
 		//melody state button
-		string[] states1 = { "music_on.png", "music_off.png" };
-		string[] states1down = { "music_on.png", "music_off.png" };
-		string[] states2 = { "sound_on.png", "sound_off.png" };
-		string[] states2down = { "sound_on.png", "sound_off.png" };
-		buttonMelody = UIStateButton.create(manager, states1, states1down, 0, 0, (int)zIndex - 1);
+		string[] melodyStates = { "music_on.png", "music_off.png" };
+		string[] melodyStatesDown = { "music_on.png", "music_off.png" };
+		string[] sfxStates = { "sound_on.png", "sound_off.png" };
+		string[] sfxStatesDown = { "sound_on.png", "sound_off.png" };
+		buttonMelody = UIStateButton.create(manager, melodyStates, melodyStatesDown, 0, 0, (int)zIndex - 1);
 		buttonMelody.onStateChange +=  onMelodyButton;
 		buttonMelody.parentUIObject = this;
 		buttonMelody.TouchSoundID = "buttonClick";
@@ -129,7 +129,7 @@ public class UIDPauseMenu : UIDialog
 		buttonMelody.HiddenClipped = true;
 		
 		//sfx state button
-		buttonSfx = UIStateButton.create(manager, states2, states2down, 0, 0, (int)zIndex - 1);
+		buttonSfx = UIStateButton.create(manager, sfxStates, sfxStatesDown, 0, 0, (int)zIndex - 1);
 		buttonSfx.onStateChange += onSfxButton;
 		buttonSfx.parentUIObject = this;
 		buttonSfx.TouchSoundID = "buttonClick";
@@ -190,8 +190,8 @@ public class UIDPauseMenu : UIDialog
 		onScreenPosrestart = restartButton.localPosition;
 		outOfScreenPosrestart = new Vector3(onScreenPosrestart.x + shiftPos, onScreenPosrestart.y, onScreenPosrestart.z);
 		
-		onScreenPosMap = mapButton.localPosition;
-		outOfScreenPosMap = new Vector3(onScreenPosMap.x + shiftPos, onScreenPosMap.y, onScreenPosMap.z);
+		onScreenPosMenu = menuButton.localPosition;
+		outOfScreenPosMenu = new Vector3(onScreenPosMenu.x + shiftPos, onScreenPosMenu.y, onScreenPosMenu.z);
 	}
 	
 	private void onContinueButton(UIButton sender)
@@ -231,11 +231,11 @@ public class UIDPauseMenu : UIDialog
 		hide(true);
 	}
 	
-	private void onMapButton(UIButton sender)
+	private void onMenuButton(UIButton sender)
 	{
 		ParseManager.LogEvent("buttonsUI", "menuPressed", "UIDPauseMenu", "uiState");
 		
-		mapButtonPress = true;
+		menuButtonPress = true;
 		
 		GameManager.Instance.TutorialDisable(true);
 		
@@ -259,7 +259,7 @@ public class UIDPauseMenu : UIDialog
 		
 		// Press flags are reset on every show so a choice from a prior pause does not leak into
 		// this one.
-		mapButtonPress = false;
+		menuButtonPress = false;
 		restartButtonPress = false;
 		
 		float time = 0.4f;
@@ -267,9 +267,9 @@ public class UIDPauseMenu : UIDialog
 			continueButton.positionFromTo(time, outOfScreenPosContinue, onScreenPosContinue, Easing.Back.easeOut);
 			levelEndButton.positionFromTo(time + 0.1f, outOfScreenPoslevelEnd, onScreenPoslevelEnd, Easing.Back.easeOut);
 			restartButton.positionFromTo(time + 0.2f, outOfScreenPosrestart, onScreenPosrestart, Easing.Back.easeOut);
-			// The map button has the longest duration, so its completion marks the end of the
+			// The menu button has the longest duration, so its completion marks the end of the
 			// staggered slide-in.
-			UIAnimation ani = mapButton.positionFromTo(time + 0.3f, outOfScreenPosMap, onScreenPosMap, Easing.Back.easeOut);
+			UIAnimation ani = menuButton.positionFromTo(time + 0.3f, outOfScreenPosMenu, onScreenPosMenu, Easing.Back.easeOut);
 
 		ani.onComplete += () => {
 			onShownAction();
@@ -330,7 +330,7 @@ public class UIDPauseMenu : UIDialog
 			continueButton.positionFromTo(time, onScreenPosContinue, outOfScreenPosContinue, Easing.Back.easeIn);
 			levelEndButton.positionFromTo(time + 0.1f, onScreenPoslevelEnd, outOfScreenPoslevelEnd, Easing.Back.easeIn);
 			restartButton.positionFromTo(time + 0.2f, onScreenPosrestart, outOfScreenPosrestart, Easing.Back.easeIn);
-			UIAnimation ani = mapButton.positionFromTo(time + 0.3f, onScreenPosMap, outOfScreenPosMap, Easing.Back.easeIn);
+			UIAnimation ani = menuButton.positionFromTo(time + 0.3f, onScreenPosMenu, outOfScreenPosMenu, Easing.Back.easeIn);
 
 		ani.onComplete += () => {
 			onHideAction();
@@ -341,7 +341,7 @@ public class UIDPauseMenu : UIDialog
 		
 		// When going to the main menu the board stays shifted out of view and the tutorial box is
 		// not restored.
-		if (!mapButtonPress) {
+		if (!menuButtonPress) {
 	
 			// The board is snapped to its fully shifted spot first, so the return tween always
 			// starts from one screen width left even if the show tween was interrupted.

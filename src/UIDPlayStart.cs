@@ -9,7 +9,7 @@ public class UIDPlayStart : UIDialog
 	UIButton				playButton;
 	UIButton				playMovesButton;
 	UIButton				playZENButton;
-	UIButton				mapButton;
+	UIButton				menuButton;
 	
 	/// <summary>
 	/// Press flags are read only in onHideAction, after the exit animation, so they must stay set
@@ -72,11 +72,11 @@ public class UIDPlayStart : UIDialog
 		
 		playMovesButton.TouchSoundID = "buttonClick";
 		
-		UITextInstance textInstanceMAP = text.addTextInstance(LanguageManager.getText("PLAYMOVES"),0,0,newzindex);
-		loc_texts.Add("PLAYMOVES",textInstanceMAP);
-		textInstanceMAP.parentUIObject = playMovesButton;
-		textInstanceMAP.color = Definitions.COLORTEXT;
-		textInstanceMAP.positionCenter();
+		UITextInstance textInstanceMoves = text.addTextInstance(LanguageManager.getText("PLAYMOVES"),0,0,newzindex);
+		loc_texts.Add("PLAYMOVES",textInstanceMoves);
+		textInstanceMoves.parentUIObject = playMovesButton;
+		textInstanceMoves.color = Definitions.COLORTEXT;
+		textInstanceMoves.positionCenter();
 
 		playZENButton = UIButton.create(manager,"mainBtn.png","mainBtn.png",0,0,(int)zIndex-1);
 		Definitions.resizeButton(playZENButton,ButtonBkgType.mainBtn);
@@ -95,21 +95,21 @@ public class UIDPlayStart : UIDialog
 		textInstanceZEN.color = Definitions.COLORTEXT;
 		textInstanceZEN.positionCenter();
 
-		mapButton = UIButton.create(manager,"mainBtn.png","mainBtn.png",0,0,(int)zIndex-1);
-		Definitions.resizeButton(mapButton,ButtonBkgType.mainBtn);
-		mapButton.onTouchUp+=onMenuButton;
-		mapButton.parentUIObject = this;
+		menuButton = UIButton.create(manager,"mainBtn.png","mainBtn.png",0,0,(int)zIndex-1);
+		Definitions.resizeButton(menuButton,ButtonBkgType.mainBtn);
+		menuButton.onTouchUp+=onMenuButton;
+		menuButton.parentUIObject = this;
 		// Offsets 1.0, 0.4, 1.8 and 3.2 button heights from centre space the four buttons top to
 		// bottom in the order play, moves, zen, menu.
-		mapButton.pixelsFromCenter((int)(mapButton.height*3.2f),0);
+		menuButton.pixelsFromCenter((int)(menuButton.height*3.2f),0);
 		
-		addChild(mapButton);
+		addChild(menuButton);
 		
-		mapButton.TouchSoundID = "buttonClick";
+		menuButton.TouchSoundID = "buttonClick";
 		
 		UITextInstance textInstanceMenu = text.addTextInstance(LanguageManager.getText("MENU"),0,0,newzindex);
 		loc_texts.Add("MENU",textInstanceMenu);
-		textInstanceMenu.parentUIObject = mapButton;
+		textInstanceMenu.parentUIObject = menuButton;
 		textInstanceMenu.color = Definitions.COLORTEXT;
 		// The menu label is nudged by 15% of a line height instead of centred, so it does not sit
 		// exactly like the other labels.
@@ -134,7 +134,7 @@ public class UIDPlayStart : UIDialog
 		onScreenPosplayZEN = playZENButton.localPosition;
 		outOfScreenPosplayZEN = new Vector3(onScreenPosplayZEN.x-space,onScreenPosplayZEN.y,onScreenPosplayZEN.z);
 
-		onScreenPosMenu = mapButton.localPosition;
+		onScreenPosMenu = menuButton.localPosition;
 		outOfScreenPosMenu = new Vector3(onScreenPosMenu.x-space,onScreenPosMenu.y,onScreenPosMenu.z);
 	}
 	private void onPlayButton(UIButton sender)
@@ -206,7 +206,7 @@ public class UIDPlayStart : UIDialog
 		playButton.positionFromTo(delay,outOfScreenPosplay,onScreenPosplay,Easing.Back.easeOut); 
 		playMovesButton.positionFromTo(delay+0.1f,outOfScreenPosplaymoves,onScreenPosplaymoves,Easing.Back.easeOut); 
 		playZENButton.positionFromTo(delay+0.2f,outOfScreenPosplayZEN,onScreenPosplayZEN,Easing.Back.easeOut); 
-		mapButton.positionFromTo(delay+0.3f,outOfScreenPosMenu,onScreenPosMenu,Easing.Back.easeOut).onComplete+=delegate(){onShownAction();}; 
+		menuButton.positionFromTo(delay+0.3f,outOfScreenPosMenu,onScreenPosMenu,Easing.Back.easeOut).onComplete+=delegate(){onShownAction();}; 
 		
 	}
 	public override bool onHide()
@@ -228,7 +228,7 @@ public class UIDPlayStart : UIDialog
 		playButton.positionFromTo(delay, onScreenPosplay,outOfScreenPosplay,Easing.Back.easeIn); 
 		playMovesButton.positionFromTo(delay+0.1f, onScreenPosplaymoves,outOfScreenPosplaymoves,Easing.Back.easeIn); 
 		playZENButton.positionFromTo(delay+0.2f, onScreenPosplayZEN,outOfScreenPosplayZEN,Easing.Back.easeIn); 
-		mapButton.positionFromTo(delay+0.3f, onScreenPosMenu,outOfScreenPosMenu,Easing.Back.easeIn).onComplete+=delegate(){onHideAction();};
+		menuButton.positionFromTo(delay+0.3f, onScreenPosMenu,outOfScreenPosMenu,Easing.Back.easeIn).onComplete+=delegate(){onHideAction();};
 		
 		
 	
