@@ -6,24 +6,24 @@ using UnityEngine;
 /// </summary>
 public class UIDRate : UIDialog
 {
-	UIButton				playButton;
-	UIButton				playZENButton;
-	UIButton				mapButton;
+	UIButton				rateButton;
+	UIButton				laterButton;
+	UIButton				noThanksButton;
 	
-	private bool			playButtonPress = false;
-	private bool			playZENButtonPress = false;
+	private bool			rateButtonPress = false;
+	private bool			laterButtonPress = false;
 	private bool  			menuButtonPress = false;
 	
-	private Vector3 		onScreenPosplay = new Vector3(0,0,0); 
-	private Vector3 		outOfScreenPosplay = new Vector3(0,0,0);
-	private Vector3 		closeScreenPosplay = new Vector3(0,0,0);
+	private Vector3 		onScreenPosRate = new Vector3(0,0,0); 
+	private Vector3 		outOfScreenPosRate = new Vector3(0,0,0);
+	private Vector3 		closeScreenPos = new Vector3(0,0,0);
 
-	private Vector3 		onScreenPosplayZEN = new Vector3(0,0,0); 
-	private Vector3  		outOfScreenPosplayZEN = new Vector3(0,0,0);
-	private Vector3 		closeScreenPosplayZEN = new Vector3(0,0,0);
-	private Vector3 		onScreenPosMenu = new Vector3(0,0,0); 
-	private Vector3  		outOfScreenPosMenu = new Vector3(0,0,0);
-	private Vector3 		closeScreenPosMenu = new Vector3(0,0,0);
+	private Vector3 		onScreenPosLater = new Vector3(0,0,0); 
+	private Vector3  		outOfScreenPosLater = new Vector3(0,0,0);
+	private Vector3 		closeScreenPosLater = new Vector3(0,0,0);
+	private Vector3 		onScreenPosNoThanks = new Vector3(0,0,0); 
+	private Vector3  		outOfScreenPosNoThanks = new Vector3(0,0,0);
+	private Vector3 		closeScreenPosNoThanks = new Vector3(0,0,0);
 	
 	public UIDRate(UIToolkit pManager,UIToolkit pBkgManager):base(pManager,pBkgManager)
 	{
@@ -45,70 +45,70 @@ public class UIDRate : UIDialog
 		
 		int newzindex = (int)zIndex-20;
 		
-		playButton = UIButton.create(manager,"mainBtn.png","mainBtn.png",0,0,(int)zIndex-1);
-		Definitions.resizeButton(playButton,ButtonBkgType.mainBtn);
-		playButton.onTouchUp+=onPlayButton;
-		playButton.parentUIObject = this;
-		playButton.pixelsFromCenter((int)(playButton.height*0f),0);
+		rateButton = UIButton.create(manager,"mainBtn.png","mainBtn.png",0,0,(int)zIndex-1);
+		Definitions.resizeButton(rateButton,ButtonBkgType.mainBtn);
+		rateButton.onTouchUp+=onRateButton;
+		rateButton.parentUIObject = this;
+		rateButton.pixelsFromCenter((int)(rateButton.height*0f),0);
 		
-		addChild(playButton);
+		addChild(rateButton);
 		
-		playButton.TouchSoundID = "buttonClick";
+		rateButton.TouchSoundID = "buttonClick";
 		
-		UITextInstance textInstanceBB = textbb.addTextInstance(LanguageManager.getText("RATEITNOW"),0,0,newzindex);
-		loc_texts.Add("RATEITNOW",textInstanceBB);
-		textInstanceBB.parentUIObject = playButton;
-		textInstanceBB.color = Definitions.COLORTEXT;
-		textInstanceBB.positionCenter();
+		UITextInstance textInstanceRate = textbb.addTextInstance(LanguageManager.getText("RATEITNOW"),0,0,newzindex);
+		loc_texts.Add("RATEITNOW",textInstanceRate);
+		textInstanceRate.parentUIObject = rateButton;
+		textInstanceRate.color = Definitions.COLORTEXT;
+		textInstanceRate.positionCenter();
 		
 
-		playZENButton = UIButton.create(manager,"mainBtn.png","mainBtn.png",0,0,(int)zIndex-1);
-		Definitions.resizeButton(playZENButton,ButtonBkgType.mainBtn);
-		playZENButton.onTouchUp+=onPlayZENButton;
+		laterButton = UIButton.create(manager,"mainBtn.png","mainBtn.png",0,0,(int)zIndex-1);
+		Definitions.resizeButton(laterButton,ButtonBkgType.mainBtn);
+		laterButton.onTouchUp+=onLaterButton;
 		// The buttons are chained, each placed from the top of the one above with a 1.2 height
-		// step, so moving playButton moves the stack.
-		playZENButton.parentUIObject = playButton;
-		playZENButton.pixelsFromTop((int)(playButton.height*1.2f));
+		// step, so moving rateButton moves the stack.
+		laterButton.parentUIObject = rateButton;
+		laterButton.pixelsFromTop((int)(rateButton.height*1.2f));
 		
-		addChild(playZENButton);
+		addChild(laterButton);
 		
-		playZENButton.TouchSoundID = "buttonClick";
+		laterButton.TouchSoundID = "buttonClick";
 		
 		
-		UITextInstance textInstanceZEN = textbb.addTextInstance(LanguageManager.getText("RATEITLATER"),0,0,newzindex);
-		loc_texts.Add("RATEITLATER",textInstanceZEN);
-		textInstanceZEN.parentUIObject = playZENButton;
-		textInstanceZEN.color = Definitions.COLORTEXT;
-		textInstanceZEN.positionCenter();
+		UITextInstance textInstanceLater = textbb.addTextInstance(LanguageManager.getText("RATEITLATER"),0,0,newzindex);
+		loc_texts.Add("RATEITLATER",textInstanceLater);
+		textInstanceLater.parentUIObject = laterButton;
+		textInstanceLater.color = Definitions.COLORTEXT;
+		textInstanceLater.positionCenter();
 		
 
-		mapButton = UIButton.create(manager,"mainBtn.png","mainBtn.png",0,0,(int)zIndex-1);
-		Definitions.resizeButton(mapButton,ButtonBkgType.mainBtn);
-		mapButton.onTouchUp+=onMenuButton;
-		mapButton.parentUIObject = playZENButton;
-		mapButton.pixelsFromTop((int)(playZENButton.height*1.2f));
+		noThanksButton = UIButton.create(manager,"mainBtn.png","mainBtn.png",0,0,(int)zIndex-1);
+		Definitions.resizeButton(noThanksButton,ButtonBkgType.mainBtn);
+		noThanksButton.onTouchUp+=onNoThanksButton;
+		noThanksButton.parentUIObject = laterButton;
+		noThanksButton.pixelsFromTop((int)(laterButton.height*1.2f));
 		
-		addChild(mapButton);
+		addChild(noThanksButton);
 		
-		mapButton.TouchSoundID = "buttonClick";
+		noThanksButton.TouchSoundID = "buttonClick";
 		
-		UITextInstance textInstanceMenu = textbb.addTextInstance(LanguageManager.getText("NOTHANKS"),0,0,newzindex);
-		loc_texts.Add("NOTHANKS",textInstanceMenu);
-		textInstanceMenu.parentUIObject = mapButton;
-		textInstanceMenu.color = Definitions.COLORTEXT;
-		textInstanceMenu.positionCenter();
+		UITextInstance textInstanceNoThanks = textbb.addTextInstance(LanguageManager.getText("NOTHANKS"),0,0,newzindex);
+		loc_texts.Add("NOTHANKS",textInstanceNoThanks);
+		textInstanceNoThanks.parentUIObject = noThanksButton;
+		textInstanceNoThanks.color = Definitions.COLORTEXT;
+		textInstanceNoThanks.positionCenter();
 		
 
 
 		UITextInstance textInstance = text.addTextInstance(LanguageManager.getText("LIKEGAME"),0,0,newzindex);
 		
 		loc_texts.Add("LIKEGAME",textInstance);
-		textInstance.parentUIObject = playButton;
+		textInstance.parentUIObject = rateButton;
 
 		textInstance.color = Definitions.COLORTEXT;
-		// The heading text sits 2.6 button heights from playButton's centre, and the two lines
+		// The heading text sits 2.6 button heights from rateButton's centre, and the two lines
 		// below follow it by their own heights.
-		textInstance.pixelsFromCenter (-(int)(playButton.height*2.6f),0);
+		textInstance.pixelsFromCenter (-(int)(rateButton.height*2.6f),0);
 
 		texts.Add(textInstance);
 
@@ -139,11 +139,11 @@ public class UIDRate : UIDialog
 		onScreenPos = new Vector3(localPosition.x,localPosition.y,localPosition.z);
 		outOfScreenPos = new Vector3(localPosition.x-width/2,localPosition.y,localPosition.z);
 		// Closing slides out to the right by half a width, the other way from how it entered.
-		closeScreenPosplay = new Vector3(localPosition.x+width/2,localPosition.y,localPosition.z);
+		closeScreenPos = new Vector3(localPosition.x+width/2,localPosition.y,localPosition.z);
 	}
-	private void onPlayButton(UIButton sender)
+	private void onRateButton(UIButton sender)
 	{
-		playButtonPress = true;
+		rateButtonPress = true;
 		// Rate now and No thanks clear IsRateShow; Later leaves it set so the prompt can come
 		// back.
 		GameManager.Instance.IsRateShow = false;		
@@ -154,13 +154,13 @@ public class UIDRate : UIDialog
 		menuButtonPress = true;
 		hide();
 	}
-	private void onPlayZENButton(UIButton sender)
+	private void onLaterButton(UIButton sender)
 	{
-		playZENButtonPress = true;
+		laterButtonPress = true;
 		hide();
 	}
 	
-	private void onMenuButton(UIButton sender)
+	private void onNoThanksButton(UIButton sender)
 	{
 		menuButtonPress = true;
 		GameManager.Instance.IsRateShow = false;		
@@ -177,8 +177,8 @@ public class UIDRate : UIDialog
 		
 		menuButtonPress = false;
 		
-		playButtonPress = false;	
-		playZENButtonPress = false;
+		rateButtonPress = false;	
+		laterButtonPress = false;
 		
 		// Moving is set above even for an instant show; with no tween to clear it, that path calls
 		// onShownAction itself, since onHide refuses while Moving is true.
@@ -204,7 +204,7 @@ public class UIDRate : UIDialog
 		
 		Moving = true;
 		
-		positionFromTo(0.3f, onScreenPos,closeScreenPosplay,Easing.Back.easeIn).onComplete+=delegate(){onHideAction();};
+		positionFromTo(0.3f, onScreenPos,closeScreenPos,Easing.Back.easeIn).onComplete+=delegate(){onHideAction();};
 		
 		return false;
 	}
@@ -219,7 +219,7 @@ public class UIDRate : UIDialog
 		
 		base.onHideAction();
 		
-		if (playButtonPress)
+		if (rateButtonPress)
 		{
 			string url = "market://details?id=com.torvitor.mdots";
 			Application.OpenURL(url);		
