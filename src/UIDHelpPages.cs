@@ -553,22 +553,22 @@ public class UIDHelpPages:UIDialog
 		
 		// Power-up pages start here. Each one has a header, a power-up image scaled 1.2x, and a
 		// description at 52% of the height.
-		UITextInstance TUT_TEXT8 = UIManager.Instance.uiText63.addTextInstance(LanguageManager.getText("TUT_POWER"), 0f, 0f, zIndex - 1);
-        loc_texts.Add("TUT_POWER", TUT_TEXT8); TUT_TEXT8.parentUIObject = window7;
-        TUT_TEXT8.color = Definitions.COLORTEXT;
-        TUT_TEXT8.pixelsFromTop((int)(window7.height * 0.10f));		
-		texts.Add(TUT_TEXT8);			
+		UITextInstance TUT_POWER = UIManager.Instance.uiText63.addTextInstance(LanguageManager.getText("TUT_POWER"), 0f, 0f, zIndex - 1);
+        loc_texts.Add("TUT_POWER", TUT_POWER); TUT_POWER.parentUIObject = window7;
+        TUT_POWER.color = Definitions.COLORTEXT;
+        TUT_POWER.pixelsFromTop((int)(window7.height * 0.10f));		
+		texts.Add(TUT_POWER);			
 
 		UISprite super6 = this.manager.addSprite("super06ready.png", 0, 0, zIndex - 1);	
 		super6.scale = new UnityEngine.Vector3(1.2f,1.2f,1f);
         super6.parentUIObject = window7;
 		super6.pixelsFromTop((int)(window7.height * 0.24f));			
 		
-		UITextInstance TUT_POWER7 = UIManager.Instance.uiTextM.addTextInstance(LanguageManager.getText("TUT_TEXT7"), 0f, 0f, zIndex - 1);
-        loc_texts.Add("TUT_TEXT7", TUT_POWER7); TUT_POWER7.parentUIObject = window7;
-        TUT_POWER7.color = Definitions.COLORTEXT;
-        TUT_POWER7.pixelsFromTop((int)(window7.height * 0.52f));		
-		texts.Add(TUT_POWER7);			
+		UITextInstance TUT_TEXT7 = UIManager.Instance.uiTextM.addTextInstance(LanguageManager.getText("TUT_TEXT7"), 0f, 0f, zIndex - 1);
+        loc_texts.Add("TUT_TEXT7", TUT_TEXT7); TUT_TEXT7.parentUIObject = window7;
+        TUT_TEXT7.color = Definitions.COLORTEXT;
+        TUT_TEXT7.pixelsFromTop((int)(window7.height * 0.52f));		
+		texts.Add(TUT_TEXT7);			
 		
 		/*****************************end of page 7**********************************/	
 		
@@ -581,24 +581,24 @@ public class UIDHelpPages:UIDialog
 
 		
 		
-		UITextInstance TUT_POWER6 = UIManager.Instance.uiText63.addTextInstance(LanguageManager.getText("TUT_POWER"), 0f, 0f, zIndex - 1);
+		UITextInstance TUT_POWER8 = UIManager.Instance.uiText63.addTextInstance(LanguageManager.getText("TUT_POWER"), 0f, 0f, zIndex - 1);
         // Pages 7 to 9 show the same TUT_POWER text, but each is stored under a distinct key
         // (TUT_POWER, TUT_POWER8, TUT_POWER9) so all three headers can be kept together.
-        loc_texts.Add("TUT_POWER8", TUT_POWER6); TUT_POWER6.parentUIObject = window8;
-        TUT_POWER6.color = Definitions.COLORTEXT;
-        TUT_POWER6.pixelsFromTop((int)(window8.height * 0.10f));		
-		texts.Add(TUT_POWER6);			
+        loc_texts.Add("TUT_POWER8", TUT_POWER8); TUT_POWER8.parentUIObject = window8;
+        TUT_POWER8.color = Definitions.COLORTEXT;
+        TUT_POWER8.pixelsFromTop((int)(window8.height * 0.10f));		
+		texts.Add(TUT_POWER8);			
 
 		UISprite super1 = this.manager.addSprite("super01ready.png", 0, 0, zIndex - 1);	
 		super1.scale = new UnityEngine.Vector3(1.2f,1.2f,1f);
         super1.parentUIObject = window8;
 		super1.pixelsFromTop((int)(window8.height * 0.24f));			
 				
-		UITextInstance TUT_POWER8 = UIManager.Instance.uiTextM.addTextInstance(LanguageManager.getText("TUT_TEXT8"), 0f, 0f, zIndex - 1);
-        loc_texts.Add("TUT_TEXT8", TUT_POWER8); TUT_POWER8.parentUIObject = window8;
-        TUT_POWER8.color = Definitions.COLORTEXT;
-        TUT_POWER8.pixelsFromTop((int)(window8.height * 0.52f));		
-		texts.Add(TUT_POWER8);			
+		UITextInstance TUT_TEXT8 = UIManager.Instance.uiTextM.addTextInstance(LanguageManager.getText("TUT_TEXT8"), 0f, 0f, zIndex - 1);
+        loc_texts.Add("TUT_TEXT8", TUT_TEXT8); TUT_TEXT8.parentUIObject = window8;
+        TUT_TEXT8.color = Definitions.COLORTEXT;
+        TUT_TEXT8.pixelsFromTop((int)(window8.height * 0.52f));		
+		texts.Add(TUT_TEXT8);			
 		
 		/*****************************end of page 8**********************************/		
 		
@@ -622,11 +622,11 @@ public class UIDHelpPages:UIDialog
         super2.parentUIObject = window9;
 		super2.pixelsFromTop((int)(window9.height * 0.24f));			
 						
-		UITextInstance TUT_POWER0 = UIManager.Instance.uiTextM.addTextInstance(LanguageManager.getText("TUT_TEXT9"), 0f, 0f, zIndex - 1);
-        loc_texts.Add("TUT_TEXT9", TUT_POWER0); TUT_POWER0.parentUIObject = window9;
-        TUT_POWER0.color = Definitions.COLORTEXT;
-        TUT_POWER0.pixelsFromTop((int)(window9.height * 0.52f));		
-		texts.Add(TUT_POWER0);			
+		UITextInstance TUT_TEXT9 = UIManager.Instance.uiTextM.addTextInstance(LanguageManager.getText("TUT_TEXT9"), 0f, 0f, zIndex - 1);
+        loc_texts.Add("TUT_TEXT9", TUT_TEXT9); TUT_TEXT9.parentUIObject = window9;
+        TUT_TEXT9.color = Definitions.COLORTEXT;
+        TUT_TEXT9.pixelsFromTop((int)(window9.height * 0.52f));		
+		texts.Add(TUT_TEXT9);			
 		
 		/*****************************end of page 9**********************************/			
 
