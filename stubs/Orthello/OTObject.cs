@@ -27,11 +27,5 @@ public class OTSprite : OTObject
 	public Color tintColor = Color.white;
 	public float alpha = 1;
 	public bool flipVertical = false;
-	public int frameCount = 0;	// from the prototype; 0 (scene sprites) = not known
-	int frame = 0;
-
-	public int frameIndex {
-		get { return frame; }
-		set { frame = frameCount > 0 ? Mathf.Clamp(value, 0, frameCount - 1) : value; }
-	}
+	public int frameIndex = 0;
 }

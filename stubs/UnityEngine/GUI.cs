@@ -35,7 +35,6 @@ namespace UnityEngine
 		static GUISkin _skin, defaultSkin;
 		public static GUISkin skin { get => _skin ??= defaultSkin ??= new GUISkin(); set => _skin = value; }
 		public static Color backgroundColor = Color.white;
-		public static bool enabled = true;
 		// Group origin and clip rect in GUI coordinates before the matrix.
 		static Vector2 origin;
 		static Rect clip;
@@ -49,7 +48,6 @@ namespace UnityEngine
 			matrix = Matrix4x4.identity;
 			_skin = null;
 			backgroundColor = Color.white;
-			enabled = true;
 			origin = Vector2.zero;
 			clip = new Rect(-1e6f, -1e6f, 2e6f, 2e6f);
 			groups.Clear();
@@ -72,7 +70,7 @@ namespace UnityEngine
 		}
 		static bool Clicked(Rect? s)
 		{
-			if (s == null || clickUsed || !enabled || !Host.TouchEnded(out Vector2 p)) return false;
+			if (s == null || clickUsed || !Host.TouchEnded(out Vector2 p)) return false;
 			var g = new Vector2(p.x, Screen.height - p.y);
 			if (!s.Value.Contains(g) || !ToScreen(clip).Contains(g)) return false;
 			clickUsed = true;

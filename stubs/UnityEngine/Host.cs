@@ -38,10 +38,10 @@ namespace UnityEngine
 		static double lastTouch;
 		static int backPending;
 
-		// Destroys every object and starts time, input and Random(seed) afresh; registered scenes stay.
 		// the outside SDKs' stand-ins start each run anew, as a new app process would
 		public static event Action Resetting;
 
+		// Destroys every object and starts time, input and Random(seed) afresh; registered scenes stay.
 		public static void Reset(int width, int height, string dataPath, string resourcesPath, int seed)
 		{
 			Resetting?.Invoke();
