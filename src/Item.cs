@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class Item
 {
-	public const int ITEMLEVEL = 1;
 	public const float SELECTSCALE = 1.2f;
 	public const float ITEMFILL = 0.9f;	// part of the cell the piece covers
 
@@ -51,7 +50,7 @@ public class Item
 
 	private OTSprite newSprite()
 	{
-		OTSprite s = OT.CreateObject(Definitions.getPrototypeID(type, ITEMLEVEL, UIManager.Instance.Theme)).GetComponent<OTSprite>();
+		OTSprite s = OT.CreateObject(Definitions.getPrototypeID(type, Definitions.MAXITEMLEVEL, UIManager.Instance.Theme)).GetComponent<OTSprite>();
 		s.otTransform.parent = GameBoardManager.Instance.gameBoardItems.otTransform;
 		s.position = position;
 		return s;
